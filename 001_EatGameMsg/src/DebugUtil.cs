@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+internal class DebugUtil
+{
+    /// <summary>
+    /// Draws segments between neighbouring points; the shape is not closed, so circles leave a gap
+    /// from 355° back to 0°.
+    /// </summary>
+    public static void GLLine(List<Vector3> worldPosList, Color col, Material mat = null)
+    {
+        if (!mat)
+        {
+            // With no material passed in, a new Material is made on every call.
+            Shader shader = AssetMgr.instance.LoadRes("Shader/forGL", typeof(Shader)) as Shader;
+            mat = new Material(shader);
+        }
+        GL.PushMatrix();
+        mat.SetPass(0);
+        GL.LoadOrtho();
+        // Mode 1 is GL.LINES, so vertices are read in pairs.
+        GL.Begin(1);
+        GL.Color(col);
+        for (int i = 0; i < worldPosList.Count; i++)
+        {
+            GL.Vertex(GameUtil.WorldToScreenPos0To1(worldPosList[i]));
+            if (i + 1 < worldPosList.Count)
+            {
+                GL.Vertex(GameUtil.WorldToScreenPos0To1(worldPosList[i + 1]));
+            }
+        }
+        GL.End();
+        GL.PopMatrix();
+    }
+
+    public static void MarkPosition(Vector3 pos)
+    {
+        // Three rings with radii 0.3, 0.6 and 0.9.
+        for (int i = 1; i < 4; i++)
+        {
+            List<Vector3> list = new List<Vector3>();
+            float num = 0.3f * (float)i;
+            for (int j = 0; j < 360; j += 5)
+            {
+                // 0.0174532924 is π/180, degrees to radians; 5° steps give 72 points.
+                float num2 = (float)j * 0.0174532924f;
+                float num3 = Mathf.Cos(num2);
+                float num4 = Mathf.Sin(num2);
+                Vector3 item = pos + new Vector3(num3, num4) * num;
+                list.Add(item);
+            }
+            DebugUtil.GLLine(list, Color.red, null);
+        }
+    }
+
+    public static void DrawCircle(Vector3 center, float radius)
+    {
+        List<Vector3> list = new List<Vector3>();
+        for (int i = 0; i < 360; i += 5)
+        {
+            float num = (float)i * 0.0174532924f;
+            float num2 = Mathf.Cos(num);
+            float num3 = Mathf.Sin(num);
+            Vector3 item = center + new Vector3(num2, num3) * radius;
+            list.Add(item);
+        }
+        DebugUtil.GLLine(list, Color.red, null);
+    }
+
+    public static void DrawFan(Vector3 _fanCenter, float _fanRadius, float _fanAngle, Vector3 _fanDir, Color col, Material mat = null)
+    {
+        if (!mat)
+        {
+            Shader shader = AssetMgr.instance.LoadRes("Shader/forGL", typeof(Shader)) as Shader;
+            mat = new Material(shader);
+        }
+        GL.PushMatrix();
+        mat.SetPass(0);
+        GL.LoadOrtho();
+        GL.Begin(1);
+        GL.Color(col);
+        GL.Vertex(GameUtil.WorldToScreenPos0To1(_fanCenter));
+        // The sweep starts half the angle before the direction; for example 90° at facing 0° runs
+        // from -45° to 45° in 18 steps of 5°.
+        float num = GameUtil.FromToAngle(Vector3.right, _fanDir) - _fanAngle / 2f;
+        float num2 = Mathf.Ceil(_fanAngle / 5f);
+        float num3 = _fanAngle / num2;
+        for (int i = 0; i <= (int)num2; i++)
+        {
+            float num4 = num + num3 * (float)i;
+            num4 *= 0.0174532924f;
+            Vector3 vector = _fanCenter;
+            vector.x += _fanRadius * Mathf.Cos(num4);
+            vector.y += _fanRadius * Mathf.Sin(num4);
+            Vector3 v = GameUtil.WorldToScreenPos0To1(vector);
+            GL.Vertex(v);
+            // Each arc point is sent twice, so in LINES mode the pairs become center→first and
+            // last→center, with zero-length segments between; the outer arc is not drawn.
+            GL.Vertex(v);
+        }
+        GL.Vertex(GameUtil.WorldToScreenPos0To1(_fanCenter));
+        GL.End();
+
+        GL.PopMatrix();
+    }
+
+    public static void DrawFan(Vector3 _fanCenter, float _fanRadius, float _fanAngle, Vector3 _fanDir, Material mat = null)
+    {
+        DebugUtil.DrawFan(_fanCenter, _fanRadius, _fanAngle, _fanDir, Color.green, mat);
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps this object alive across scene loads from its first frame on.
+/// </summary>
+public class DontDestroy : MonoBehaviour
+{
+    void Start()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+}

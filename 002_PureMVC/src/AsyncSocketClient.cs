@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+
+/// <summary>
+/// TCP client that frames each outgoing payload with a length header, sends one frame at a time,
+/// and splits received bytes into whole packets.
+/// </summary>
+public class AsyncSocketClient
+{
+	private const int MAX_RECV_SIZE = 30710;
+	private Socket m_Socket;
+
+	private int packetSize;
+	private int totalReceive;
+	private byte[] recvBuffer;
+	private List<byte[]> packetList;
+
+	private List<byte[]> sendList;
+	private byte[] sendData;
+
+	private object qlock;
+	private object slock;
+	private int MessageSize;
+	private List<string> MessageList;
+
+	~AsyncSocketClient()
+	{
+		Close();
+	}
+
+	public List<string> GetLastErrMsg()
+	{
+		return MessageList;
+	}
+
+	public void MsgError(string str, object arg0)
+	{
+		string msg = string.Format(str, arg0);
+		MsgError(msg);
+	}
+
+	public void MsgError(string str, object arg0, object arg1)
+	{
+		string msg = string.Format(str, arg0, arg1);
+		MsgError(msg);
+	}
+
+	private void MsgError(string msg)
+	{
+		MessageList.Add(msg);
+
+		UnityEngine.Debug.LogError(msg);
+	}
+
+	public void MsgDebug(string str, object arg0)
+	{
+		string msg = string.Format(str, arg0);
+		MsgDebug(msg);
+	}
+
+	public void MsgDebug(string str, object arg0, object arg1)
+	{
+		string msg = string.Format(str, arg0, arg1);
+		MsgDebug(msg);
+	}
+
+	private void MsgDebug(string msg)
+	{
+		UnityEngine.Debug.Log(msg);
+	}
+
+	public List<byte[]> GetPacket()
+	{
+		lock (qlock)
+		{
+			if (packetList.Count > 0)
+			{
+				// Swapping in a fresh list hands over the whole batch under the lock. Null means
+				// nothing is waiting.
+				List<byte[]> packets = packetList;
+				packetList = new List<byte[]>();
+				return packets;
+			}
+		}
+		return null;
+	}
+
+	public void Send(byte[] pBuff, int nBufLen)
+	{
+		// The cast selects the ushort overload. Lengths above 65535 wrap, e.g. 65536 becomes 0 and
+		// nothing is sent.
+		Send(pBuff, (ushort)nBufLen);
+	}
+
+	private void SendCallback(IAsyncResult result)
+	{
+		try
+		{
+			int nBufLen = m_Socket.EndSend(result);
+			if (nBufLen >= 0)
+			{
+				// A frame is done only when EndSend covers its full length. Otherwise the unsent
+				// tail is re-sent first, so byte order is kept.
+				if (nBufLen >= sendData.Length)
+				{
+					lock (slock)
+					{
+						if (sendList.Count == 0)
+						{
+							sendData = null;
+							return;
+						}
+						sendData = sendList[0];
+						sendList.RemoveAt(0);
+					}
+					m_Socket.BeginSend(sendData, 0, sendData.Length, SocketFlags.None, SendCallback, null);
+				}
+				else
+				{
+					byte[] array = new byte[sendData.Length - nBufLen];
+					Buffer.BlockCopy(this.sendData, nBufLen, array, 0, array.Length);
+					this.sendData = array;
+					m_Socket.BeginSend(sendData, 0, sendData.Length, SocketFlags.None, SendCallback, null);
+				}
+			}
+			else
+			{
+				MsgError("Close() because m_Socket.EndReceive < 0");
+				Close();
+			}
+		}
+		catch (Exception ex)
+		{
+			MsgError(ex.Message);
+			Close();
+		}
+	}
+
+	public void Send(byte[] pBuff, ushort nBufLen)
+	{
+		try
+		{
+			if (nBufLen <= 0)
+			{
+				return;
+			}
+			// Frame length is payload plus header, e.g. a 10-byte payload becomes 10 + MessageSize
+			// bytes.
+			byte[] array = new byte[(int)((int)nBufLen + this.MessageSize)];
+			byte[] value = BitConverter.GetBytes(nBufLen);
+			Buffer.BlockCopy(value, 0, array, 0, this.MessageSize);
+			Buffer.BlockCopy(pBuff, 0, array, this.MessageSize, (int)nBufLen);
+			lock (slock)
+			{
+				// A non-null sendData means a send is in flight, so the frame waits in sendList
+				// until SendCallback takes it.
+				if (this.sendData != null)
+				{
+					this.sendList.Add(array);
+				}
+				else
+				{
+					this.sendData = array;
+					m_Socket.BeginSend(sendData, 0, sendData.Length, SocketFlags.None, SendCallback, null);
+				}
+			}
+		}
+		catch (Exception ex)
+		{
+			MsgError(ex.Message);
+			Close();
+		}
+	}
+
+	public bool Connect(string strHost, int nPort)
+	{
+		IPAddress address;
+		IPEndPoint iocpPE;
+		if (m_Socket != null)
+		{
+			Close();
+		}
+		address = IPAddress.Parse(strHost);
+		iocpPE = new IPEndPoint(address, nPort);
+		m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+		m_Socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.NoDelay, true);
+		m_Socket.NoDelay = true;
+		m_Socket.Connect(iocpPE);
+		m_Socket.BeginReceive(this.recvBuffer, 0, this.recvBuffer.Length, SocketFlags.None, ReceiveCallback, null);
+		// Old error messages are cleared only after the connect succeeds.
+		MessageList.Clear();
+		return true;
+	}
+
+	public void Close()
+	{
+		if (m_Socket != null)
+		{
+			if (m_Socket.Connected)
+			{
+				m_Socket.Shutdown(SocketShutdown.Both);
+				m_Socket.Close();
+			}
+			m_Socket = null;
+		}
+		this.packetList.Clear();
+		this.sendList.Clear();
+		this.sendData = null;
+	}
+
+	public bool IsOpen()
+	{
+		return m_Socket != null && m_Socket.Connected;
+	}
+
+	private void ProcessRecvData()
+	{
+		int num = this.totalReceive;
+		int i = 0;
+		while (true)
+		{
+			if (this.packetSize == 0)
+			{
+				if (num < this.MessageSize)
+				{
+					break;
+				}
+				// The header holds the payload length only, excluding the header. It is read in
+				// the machine's byte order, matching BitConverter.GetBytes in Send.
+				this.packetSize = (int)BitConverter.ToUInt16(this.recvBuffer, i);
+				i += this.MessageSize;
+				num -= this.MessageSize;
+				// A length of zero, or 30700 and above, is rejected and parsing stops for this
+				// pass.
+				if (this.packetSize <= 0 || this.packetSize >= 30700)
+				{
+					MsgError("packet head not right [{0}]", this.packetSize);
+					this.packetSize = 0;
+					break;
+				}
+			}
+			// A partial body is moved to the front of recvBuffer. The next receive then appends at
+			// offset totalReceive, and packetSize stays set so the header is not read again.
+			if (num < this.packetSize)
+			{
+				if (num < 0)
+				{
+					this.packetSize = 0;
+					num = 0;
+					MsgError("packet left too small [{0}]", num);
+				}
+				else if (i != 0)
+				{
+					byte[] array = new byte[num];
+					Buffer.BlockCopy(this.recvBuffer, i, array, 0, num);
+					Buffer.BlockCopy(array, 0, this.recvBuffer, 0, num);
+				}
+				break;
+			}
+			// Each packet gets its own array because recvBuffer is reused by the next receive.
+			byte[] packet = new byte[this.packetSize];
+			Buffer.BlockCopy(this.recvBuffer, i, packet, 0, this.packetSize);
+			lock (this.qlock)
+			{
+				this.packetList.Add(packet);
+			}
+			i += this.packetSize;
+			num -= this.packetSize;
+			this.packetSize = 0;
+			// A partial header left after a packet is moved to the front as well. A remainder of
+			// exactly zero needs no move.
+			if (num > 0 && num < this.MessageSize)
+			{
+				byte[] array = new byte[this.MessageSize + 1];
+				Buffer.BlockCopy(this.recvBuffer, i, array, 0, num);
+				Buffer.BlockCopy(array, 0, this.recvBuffer, 0, num);
+				break;
+			}
+		}
+		this.totalReceive = num;
+	}
+
+	private void ReceiveCallback(IAsyncResult result)
+	{
+		try
+		{
+			int num = m_Socket.EndReceive(result);
+			if (num <= 0)
+			{
+				MsgError("Close() because m_Socket.BeginReceive < 0");
+				Close();
+			}
+			else
+			{
+				this.totalReceive += num;
+				this.ProcessRecvData();
+				// The read fills only the space left after bytes kept from a partial message.
+				m_Socket.BeginReceive(this.recvBuffer, this.totalReceive, this.recvBuffer.Length - this.totalReceive, SocketFlags.None, ReceiveCallback, null);
+			}
+		}
+		catch (Exception ex)
+		{
+			MsgError(ex.Message);
+			Close();
+		}
+	}
+
+	public string getSocketIp()
+	{
+		string result;
+		try
+		{
+			if (!this.IsOpen())
+			{
+				result = null;
+			}
+			else
+			{
+				result = (this.m_Socket.RemoteEndPoint as IPEndPoint).Address.ToString();
+			}
+		}
+		catch (Exception)
+		{
+			result = null;
+		}
+		return result;
+	}
+
+	public string getSocketPort()
+	{
+		string result;
+		try
+		{
+			if (!this.IsOpen())
+			{
+				result = null;
+			}
+			else
+			{
+				int port = (this.m_Socket.RemoteEndPoint as IPEndPoint).Port;
+				result = port.ToString();
+			}
+		}
+		catch (Exception)
+		{
+			result = null;
+		}
+		return result;
+	}
+}
