@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LuaFramework;
 using UnityEngine.UI;
 
 /// @file AI_NPC.cs

@@ -1,3 +1,4 @@
+using PureSingle;
 using System.Collections.Generic;
 
 /// <summary>

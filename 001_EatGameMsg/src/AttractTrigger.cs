@@ -1,5 +1,4 @@
 using UnityEngine;
-using LuaFramework;
 
 /// @file AttractTrigger.cs
 /// @brief 范围吞噬脚本

@@ -1,3 +1,4 @@
+using PureSingle;
 using System;
 using System.Net.Sockets;
 using UnityEngine;

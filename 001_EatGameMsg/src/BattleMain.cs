@@ -1,10 +1,8 @@
 using UnityEngine;
 using LuaInterface;
-using LuaFramework;
 using UnityEngine.SceneManagement;
 using System.Net.Sockets;
 using System;
-using UnityEngine.Video;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using DG.Tweening;

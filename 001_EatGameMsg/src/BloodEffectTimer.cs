@@ -1,4 +1,3 @@
-using AssemblyCSharp;
 using UnityEngine;
 /// <summary>
 /// Removes the blood effect object 2 seconds after it appears.

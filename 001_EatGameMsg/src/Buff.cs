@@ -1,10 +1,7 @@
 using System;
-using evteNo;
 using DG.Tweening;
-using Junfine.Debuger;
 using LitJson;
 using UnityEngine;
-using UnityEngine.PostProcessing;
 using Random = UnityEngine.Random;
 
 public class Buff : MonoBehaviour

@@ -2,7 +2,6 @@ using UnityEngine;
 using LitJson;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using UnityEngine.AI;
 using System;
 using System.Collections;
 using Debug = UnityEngine.Debug;

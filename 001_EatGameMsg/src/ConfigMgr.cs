@@ -25,6 +25,10 @@ public class ConfigMgr
     public void ReLoad()
     {
         JsonData data = null;
+        data = LoadConfig("Config/General");
+        GameUtil.m_pGeneralCfg = data;
+        GameUtil.m_pMonster_NameCfg = LoadConfig("Config/MonsterName");
+        GameUtil.m_pInvaildNameCfg = LoadConfig("Config/InvaildName");
 
         ReLoadBattle();
     }
@@ -37,6 +41,22 @@ public class ConfigMgr
     private void ReLoadBattle()
     {
         JsonData data = null;
+        GameUtil.m_pSkillCfg = LoadConfig("Config/Skill");
+        GameUtil.m_pBuffCfg = LoadConfig("Config/Buff");
+        data = LoadConfig("Config/Hero");
+        GameUtil.m_pHeroCfg = data;
+
+        // 职业 -> 等级 -> 英雄配置, levels counted from 1
+        GameUtil.m_pHerosLevelCfg.Clear();
+        for (int i = 0; i < data.Count; ++i)
+        {
+            int nProfession = (int)data[i]["id"];
+            if (!GameUtil.m_pHerosLevelCfg.ContainsKey(nProfession))
+            {
+                GameUtil.m_pHerosLevelCfg[nProfession] = new Dictionary<int, JsonData>();
+            }
+            GameUtil.m_pHerosLevelCfg[nProfession][(int)data[i]["level"]] = data[i];
+        }
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using PureSingle;
 using UnityEngine;
 using System.Text;
 using LitJson;

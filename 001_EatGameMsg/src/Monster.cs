@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LuaFramework;
 
 /// <summary>
 /// Monster AI: walks to TargetPos, chases AttackTarget, and attacks after staying in contact for

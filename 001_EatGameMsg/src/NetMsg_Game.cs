@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using EatGameMsg;
 using BehaviorDesigner.Runtime.Tasks.Unity.UnityVector3;
-using evteNo;
 using DG.Tweening;
-using Junfine.Debuger;
 using LitJson;
 using ProtoBuf;
 using UnityEngine;
@@ -12,7 +10,6 @@ using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using BehaviorDesigner.Runtime.Tasks;
 
 public class NetMsg_Game
 {

@@ -1,6 +1,4 @@
 using System;
-using evteNo;
-using Junfine.Debuger;
 using EatGameMsg;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using PureSingle;
 using PureMVC.Interfaces;
 using UnityEngine.EventSystems;
 using System;

@@ -1,3 +1,4 @@
+using PureSingle;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

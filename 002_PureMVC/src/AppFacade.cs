@@ -5,7 +5,7 @@ using LuaInterface;
 
 public class AppFacade : PureMVC.Patterns.Facade
 {
-    private Dictionary<string, Action<PureMVC.Interfaces.INotification>> luaCommandMap;
+    private Dictionary<string, Action<PureMVC.Interfaces.INotification>> luaCommandMap = new Dictionary<string, Action<PureMVC.Interfaces.INotification>>();
 
     protected static AppFacade m_instance;
     public LuaEngine m_LuaEngine = null;
@@ -161,6 +161,7 @@ public class AppFacade : PureMVC.Patterns.Facade
 
     public void StartUp()
     {
+        RegisterCommand("CMD_Connect_BattleServer", typeof(ConnectBattleServerCommand));
     }
 
     private void RegisterMediatorInternal(PureMVC.Interfaces.IMediator mediator)

@@ -25,6 +25,17 @@ public class AsyncSocketClient
 	private int MessageSize;
 	private List<string> MessageList;
 
+	public AsyncSocketClient()
+	{
+		recvBuffer = new byte[MAX_RECV_SIZE];
+		packetList = new List<byte[]>();
+		sendList = new List<byte[]>();
+		qlock = new object();
+		slock = new object();
+		MessageSize = 2;
+		MessageList = new List<string>();
+	}
+
 	~AsyncSocketClient()
 	{
 		Close();

@@ -15,6 +15,12 @@ public class MsgHandler
     private byte[] recvBuffer;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public MsgHandler()
+    {
+        sockClient = new SocketBlockClient();
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void SendMsg(int nMsgId, byte[] pBuffer, int nBufferLen)
     {
         // Payloads over 1024 bytes are logged and dropped, and nothing is sent.

@@ -24,6 +24,18 @@ public class SocketBlockClient
     private List<string> m_LastErrMsgList;
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
+	public SocketBlockClient()
+	{
+		m_RecvBuff = new byte[32 * 1024];
+		m_RecvList = new List<byte[]>();
+		m_SendList = new List<byte[]>();
+		m_RecvListlockObj = new System.Object();
+		m_SendListlockObj = new System.Object();
+		m_iheadsize = 2;
+		m_LastErrMsgList = new List<string>();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
 	~SocketBlockClient()
 	{
 		Close();

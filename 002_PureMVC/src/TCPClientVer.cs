@@ -20,6 +20,17 @@ public class TCPClientVer
 	List<string>	s_strLastErrMsg = new List<String>();
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public	List<String> GetLastErrMsg(){ return s_strLastErrMsg;}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public TCPClientVer()
+	{
+		m_RecvBuf = new byte[MAX_PACKET_LIMIT];
+		m_RecvMsgList = new List<byte[]>();
+		m_SendMsgList = new List<byte[]>();
+		m_RecvLock = new object();
+		m_SendLock = new object();
+		m_nMsgHeadLen = 2;
+	}
 	
 	
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -30,6 +30,15 @@ public class UDPSocket
 
     List<string> m_ErrMsg = new List<string>();
 
+    public UDPSocket()
+    {
+        m_RecvBuffer = new byte[64 * 1024];
+        m_RecvList = new List<tagPacket>();
+        m_SendList = new List<tagPacket>();
+        m_RecvLock = new object();
+        m_SendLock = new object();
+    }
+
     ~UDPSocket()
     {
         Close();

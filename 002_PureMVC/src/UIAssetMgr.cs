@@ -1,8 +1,6 @@
 using UnityEngine;
 using PureSingle;
 using System;
-using XmlConfig;
-using PureFrame;
 using System.Runtime.CompilerServices;
 
 /// <summary>

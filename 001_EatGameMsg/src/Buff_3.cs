@@ -1,0 +1,6 @@
+/// <summary>
+/// Buff type 3 of the buff config: the base Buff's flags and effect, nothing of its own.
+/// </summary>
+public class Buff_3 : Buff
+{
+}

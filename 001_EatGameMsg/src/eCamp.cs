@@ -1,0 +1,9 @@
+/// <summary>
+/// 阵营
+/// </summary>
+public enum eCamp
+{
+    None,
+    Left,
+    Right,
+}

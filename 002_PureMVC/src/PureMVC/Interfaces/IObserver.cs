@@ -1,0 +1,18 @@
+using System;
+
+namespace PureMVC.Interfaces
+{
+    /// <summary>
+    /// A method to call, and the object it belongs to, for one notification name.
+    /// </summary>
+    public interface IObserver
+    {
+        Action<INotification> NotifyMethod { get; }
+
+        object NotifyContext { get; }
+
+        void NotifyObserver(INotification notification);
+
+        bool CompareNotifyContext(object obj);
+    }
+}
