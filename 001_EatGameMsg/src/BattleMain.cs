@@ -1,6 +1,5 @@
 using UnityEngine;
 using LuaInterface;
-using UnityEngine.SceneManagement;
 using System.Net.Sockets;
 using System;
 using UnityEngine.UI;

@@ -27,7 +27,7 @@ public abstract class ICfgHelper<T, U> where T : new() where U : class, new()
     {
         // Only a JSON object is read; an array or scalar leaves the table as it was, but Init
         // still runs.
-        if (jsonData is IDictionary)
+        if (jsonData.IsObject)
         {
             foreach (string key in jsonData.Keys)
             {

@@ -1,14 +1,12 @@
 using System;
 using System.Collections;
 using EatGameMsg;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityVector3;
 using DG.Tweening;
 using LitJson;
 using ProtoBuf;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class NetMsg_Game

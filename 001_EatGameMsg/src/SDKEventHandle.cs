@@ -1,207 +1,242 @@
 using System;
+using PureSingle;
+using quicksdk;
 using UnityEngine;
 
 /// <summary>
-/// SDK事件: the SDK's actions and answers, reached from Lua through SDKEventHandleWrap.
+/// SDK事件: the actions Lua asks of the sign-in and payment SDK, and the SDK's answers. The answers
+/// with a delegate field go on to whatever Lua set there.
 /// </summary>
-public class SDKEventHandle : MonoBehaviour
+public class SDKEventHandle : QuickSDKListener
 {
+    private static SDKEventHandle m_instance;
+
     public static SDKEventHandle instance
     {
-        get { throw new NotImplementedException(); }
+        get
+        {
+            if (m_instance == null)
+            {
+                m_instance = new SDKEventHandle();
+                QuickSDK.getInstance().setListener(m_instance);
+            }
+            return m_instance;
+        }
     }
 
     public Action m_onInitSuccess;
     public Action m_onLoginSuccess;
-    public Action<quicksdk.ErrorMsg> m_onLoginFailed;
+    public Action<ErrorMsg> m_onLoginFailed;
+
+    // 当前角色
+    GameRoleInfo GetRoleInfo()
+    {
+        return new GameRoleInfo
+        {
+            gameRoleID = PureSingleton<GlobalData>.instance.m_nGUID.ToString(),
+            gameRoleName = PureSingleton<LocalDataMgr>.instance.GetString("PlayerName"),
+            serverName = PureSingleton<GlobalData>.instance.m_CommonServerData == null ? "" : PureSingleton<GlobalData>.instance.m_CommonServerData.ip,
+        };
+    }
 
     public void onLogin()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().login();
     }
 
     public void onLogout()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().logout();
     }
 
-    public void onPay()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onExit()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onExitConfirm()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onExitCancel()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onShowToolbar()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onHideToolbar()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onEnterUserCenter()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onEnterBBS()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onEnterCustomer()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onUserId()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onChannelType()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onPauseGame()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onResumeGame()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onCreatRole()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onEnterGame()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onUpdateRoleInfo()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onWeiboShare()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onWxShare()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onWxShareFriendCircle()
-    {
-        throw new NotImplementedException();
-    }
-
+    // 切换账号
     public void onNext()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().login();
     }
 
     public void onOk()
     {
-        throw new NotImplementedException();
+        Debug.Log("SDK ok");
     }
 
-    public void onInitSuccess()
+    public void onPay()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().pay("EAT" + GameUtil.GetTimeStamp(), 6);
     }
 
-    public void onInitFailed(quicksdk.ErrorMsg errMsg)
+    public void onExit()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().exit();
     }
 
-    public void onLoginSuccess(quicksdk.UserInfo userInfo)
+    public void onExitConfirm()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().exit();
     }
 
-    public void onSwitchAccountSuccess(quicksdk.UserInfo userInfo)
+    public void onExitCancel()
     {
-        throw new NotImplementedException();
+        Debug.Log("SDK exit cancelled");
     }
 
-    public void onLoginFailed(quicksdk.ErrorMsg errMsg)
+    public void onShowToolbar()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().showPanel("toolbar", true);
     }
 
-    public void onLogoutSuccess()
+    public void onHideToolbar()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().showPanel("toolbar", false);
     }
 
-    public void onPaySuccess(quicksdk.PayResult payResult)
+    public void onEnterUserCenter()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().showPanel("user center", true);
     }
 
-    public void onPayCancel(quicksdk.PayResult msg)
+    public void onEnterBBS()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().showPanel("bbs", true);
     }
 
-    public void onPayFailed(quicksdk.PayResult msg)
+    public void onEnterCustomer()
     {
-        throw new NotImplementedException();
+        QuickSDK.getInstance().showPanel("customer service", true);
     }
 
-    public void onExitSuccess()
+    public void onUserId()
     {
-        throw new NotImplementedException();
+        Debug.Log("SDK userId: " + QuickSDK.getInstance().userId());
     }
 
-    public void onShareSuccess()
+    public void onChannelType()
     {
-        throw new NotImplementedException();
-    }
-
-    public void onShareCancel()
-    {
-        throw new NotImplementedException();
-    }
-
-    public void onShareFiled(quicksdk.ErrorMsg errMsg)
-    {
-        throw new NotImplementedException();
+        Debug.Log("SDK channelType: " + QuickSDK.getInstance().channelType());
     }
 
     public void onFuctionSupport(int functionKey)
     {
-        throw new NotImplementedException();
+        Debug.Log("SDK function " + functionKey + " supported: " + QuickSDK.getInstance().isFunctionSupported(functionKey));
     }
 
     public void onGetConfigValue(string result)
     {
-        throw new NotImplementedException();
+        Debug.Log("SDK config " + result + ": " + QuickSDK.getInstance().getConfigValue(result));
+    }
+
+    public void onPauseGame()
+    {
+        QuickSDK.getInstance().onPause(true);
+    }
+
+    public void onResumeGame()
+    {
+        QuickSDK.getInstance().onPause(false);
+    }
+
+    public void onCreatRole()
+    {
+        QuickSDK.getInstance().updateRole(GetRoleInfo(), "create");
+    }
+
+    public void onEnterGame()
+    {
+        QuickSDK.getInstance().updateRole(GetRoleInfo(), "enter");
+    }
+
+    public void onUpdateRoleInfo()
+    {
+        QuickSDK.getInstance().updateRole(GetRoleInfo(), "update");
+    }
+
+    public void onWeiboShare()
+    {
+        QuickSDK.getInstance().share("weibo", PureSingleton<LocalDataMgr>.instance.GetString("PlayerName"));
+    }
+
+    public void onWxShare()
+    {
+        QuickSDK.getInstance().share("wechat", PureSingleton<LocalDataMgr>.instance.GetString("PlayerName"));
+    }
+
+    public void onWxShareFriendCircle()
+    {
+        QuickSDK.getInstance().share("wechat moments", PureSingleton<LocalDataMgr>.instance.GetString("PlayerName"));
+    }
+
+    public override void onInitSuccess()
+    {
+        if (m_onInitSuccess != null)
+        {
+            m_onInitSuccess();
+        }
+    }
+
+    public void onInitFailed(ErrorMsg errMsg)
+    {
+        Debug.LogError("SDK init failed: " + errMsg.errMsg);
+    }
+
+    public override void onLoginSuccess(UserInfo userInfo)
+    {
+        PureSingleton<GlobalData>.instance.m_nGUID = int.Parse(userInfo.uid);
+        if (m_onLoginSuccess != null)
+        {
+            m_onLoginSuccess();
+        }
+    }
+
+    public void onSwitchAccountSuccess(UserInfo userInfo)
+    {
+        onLoginSuccess(userInfo);
+    }
+
+    public override void onLoginFailed(ErrorMsg errMsg)
+    {
+        if (m_onLoginFailed != null)
+        {
+            m_onLoginFailed(errMsg);
+        }
+    }
+
+    public override void onLogoutSuccess()
+    {
+        PureSingleton<GlobalData>.instance.m_nGUID = 0;
+    }
+
+    public void onPaySuccess(PayResult payResult)
+    {
+        Debug.Log("SDK paid: " + payResult.cpOrderId);
+    }
+
+    public void onPayCancel(PayResult msg)
+    {
+        Debug.Log("SDK pay cancelled: " + msg.cpOrderId);
+    }
+
+    public override void onPayFailed(PayResult msg)
+    {
+        Debug.Log("SDK pay failed: " + msg.cpOrderId);
+    }
+
+    public override void onExitSuccess()
+    {
+        Application.Quit();
+    }
+
+    public void onShareSuccess()
+    {
+        Debug.Log("SDK shared");
+    }
+
+    public void onShareCancel()
+    {
+        Debug.Log("SDK share cancelled");
+    }
+
+    public override void onShareFiled(ErrorMsg errMsg)
+    {
+        Debug.Log("SDK share failed: " + errMsg.errMsg);
     }
 }

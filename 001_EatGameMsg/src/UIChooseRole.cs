@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Text;
 using DG.Tweening;

@@ -6,7 +6,7 @@ public class LuaBehaviour : MonoBehaviour
 {
     private ILuaTable luaTable;
 
-    private Dictionary<string, ILuaFunction> luaFunctions;
+    private Dictionary<string, ILuaFunction> luaFunctions = new Dictionary<string, ILuaFunction>();
     private Dictionary<string, ILuaFunction> otherFunctions;
 
     #region Mono回调

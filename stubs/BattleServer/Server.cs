@@ -12,7 +12,7 @@ namespace BattleServer
 {
     // Frame: [ushort length][ushort msgId][body], little-endian; length counts msgId + body.
     // Role ids start at 1, monster ids at 100001, so a 1181 whose target is a live monster id hurts that monster.
-    // Monster templates 1..3 (names "Monster N", length field = template id), placed in [-20, 20] x [-20, 20].
+    // Monster templates are hero config keys of the client (names "Monster N", length field = its HP), placed in [-20, 20] x [-20, 20].
     public class Server
     {
         public int Port { get; set; } = 9806;               // 0 = any free port; the real one after Start()
@@ -20,7 +20,7 @@ namespace BattleServer
         public float RoundSeconds { get; set; } = 180f;     // 1520
         public int Monsters { get; set; } = 5;              // monsters alive per room
         public int MonsterHp { get; set; } = 100;
-        public int[] MonsterTemplates { get; set; } = { 1, 2, 3 };
+        public int[] MonsterTemplates { get; set; } = { 1001, 2001, 3001, 4001 };
         public float MonsterInterval { get; set; } = 1f;    // seconds between monster moves / attacks
         public Action<string> OnLog;                        // one line per connect / disconnect / room event
 
@@ -373,7 +373,7 @@ namespace BattleServer
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);
             w.Write(m.m_nId); w.Write(m.m_nTemplateId); w.Write(m.m_fX); w.Write(m.m_fY);
-            w.Write(m.m_nTemplateId); w.Write(pName.Length); w.Write(pName);
+            w.Write(m.m_nHp); w.Write(pName.Length); w.Write(pName);
             return ms.ToArray();
         }
 

@@ -78,10 +78,9 @@ public class SocketTests
             List<string> got = new List<string>();
             handler.RegAllEvent((id, data) => got.Add("all " + id));
             handler.RegEvent(1516, (id, data) => got.Add("1516 " + BitConverter.ToInt32(data, 0)));
-            byte[] two = new byte[6 + 4];
-            Frame(0xEC, 0x05, 7, 0, 0, 0).CopyTo(two, 0);
-            Frame(0x0A, 0x00).CopyTo(two, 6);
-            stream.Write(two, 0, two.Length);
+            List<byte> two = new List<byte>(Frame(0xEC, 0x05, 7, 0, 0, 0));
+            two.AddRange(Frame(0x0A, 0x00));
+            stream.Write(two.ToArray(), 0, two.Count);
             WaitFor(() => { handler.Update(); return got.Count == 3 ? got : null; });
             Assert.Equal(new[] { "all 1516", "1516 7", "all 10" }, got);
 

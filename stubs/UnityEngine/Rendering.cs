@@ -1,0 +1,201 @@
+// Stands in for Unity's rendering, animation and audio types. Nothing is drawn or played: these are
+// plain value holders with the members the game calls. Camera maps screen and world orthographically.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Texture : Object { }
+    public class Texture2D : Texture { }
+    public class Sprite : Object { }
+    public class AudioClip : Object { }
+
+    public class AudioSource : Behaviour
+    {
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+    }
+
+    public class Shader : Object
+    {
+        // A placeholder for any name.
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
+        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; name = source.name; }
+        internal Material() : this((Shader)null) { }
+
+        public Shader shader { get; set; }
+        public Texture mainTexture { get; set; }
+        readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
+        public void SetColor(string name, Color value) => m_Values[name] = value;
+        public void SetFloat(string name, float value) => m_Values[name] = value;
+        public void SetTextureScale(string name, Vector2 value) => m_Values[name + "_ST"] = value;
+        public void SetTextureOffset(string name, Vector2 value) => m_Values[name + "_Offset"] = value;
+        public bool SetPass(int pass) => true;
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        Material m_Shared, m_Instance;
+        public Material sharedMaterial
+        {
+            get => m_Shared ?? (m_Shared = new Material(Shader.Find("Standard")) { name = "Default-Material" });
+            set { m_Shared = value; m_Instance = null; }
+        }
+        // The first access makes a copy for this renderer, named "... (Instance)".
+        public Material material
+        {
+            get => m_Instance ?? (m_Instance = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" });
+            set { m_Instance = value; }
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public static class GL
+    {
+        public const int LINES = 1;
+        public static void PushMatrix() { }
+        public static void PopMatrix() { }
+        public static void LoadOrtho() { }
+        public static void Begin(int mode) { }
+        public static void End() { }
+        public static void Color(Color c) { }
+        public static void Vertex(Vector3 v) { }
+    }
+
+    public class Canvas : Behaviour { }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+
+        // The active, enabled Camera on an object named "Main Camera".
+        public static Camera main
+        {
+            get
+            {
+                foreach (var go in Player.AllActive())
+                    if (go.name == "Main Camera")
+                    {
+                        var c = go.GetComponent<Camera>();
+                        if (c != null && c.enabled) return c;
+                    }
+                return null;
+            }
+        }
+
+        float PixelsPerUnit => Screen.height / (2f * orthographicSize);
+
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            var c = transform.position;
+            return new Vector3(c.x + (p.x - Screen.width / 2f) / PixelsPerUnit, c.y + (p.y - Screen.height / 2f) / PixelsPerUnit, c.z + p.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            var c = transform.position;
+            return new Vector3((p.x - c.x) * PixelsPerUnit + Screen.width / 2f, (p.y - c.y) * PixelsPerUnit + Screen.height / 2f, p.z - c.z);
+        }
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            var s = WorldToScreenPoint(p);
+            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+        }
+
+        internal static Vector2 ToScreen(Vector3 world)
+        {
+            var cam = main;
+            return cam != null ? (Vector2)cam.WorldToScreenPoint(world) : (Vector2)world;
+        }
+    }
+
+    // ---- animation ----
+
+    public class AnimationClip : Object
+    {
+        public float length => 0f;
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips => new AnimationClip[0];
+    }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        readonly Dictionary<string, AnimationClip> m_Clips = new Dictionary<string, AnimationClip>();
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public AnimationClip this[string name]
+        {
+            get => m_Clips.TryGetValue(name, out var c) ? c : null;
+            set => m_Clips[name] = value;
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string m_Name;
+        public bool IsName(string name) => m_Name == name;
+        public float length => 0f;
+        public float normalizedTime => 0f;
+    }
+
+    public struct AnimatorClipInfo
+    {
+        internal AnimationClip m_Clip;
+        public AnimationClip clip => m_Clip;
+        public float weight => 1f;
+    }
+
+    // Remembers the state played, its speed and float parameters; clips have no length.
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        string m_State;
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { m_State = stateName; }
+        public void CrossFade(string stateName, float normalizedTransitionDuration) { m_State = stateName; }
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) { m_State = stateName; }
+        public void Update(float deltaTime) { }
+        public void SetFloat(string name, float value) { m_Floats[name] = value; }
+        public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_Name = m_State };
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
+            m_State == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { m_Clip = new AnimationClip { name = m_State } } };
+    }
+
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    public class AnimationCurve
+    {
+        public Keyframe[] keys = new Keyframe[0];
+    }
+
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+
+    public class WWW
+    {
+        public string url { get; }
+        public WWW(string url) { this.url = url; }
+    }
+}

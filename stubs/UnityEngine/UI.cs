@@ -1,0 +1,148 @@
+// Stands in for Unity's UI (UnityEngine.UI), its events (UnityEngine.Events) and the event system
+// (UnityEngine.EventSystems). Pointer events come from the device stand-in (Device.cs).
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase { }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> m_Calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
+        public void RemoveAllListeners() => m_Calls.Clear();
+        public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
+        public void RemoveAllListeners() => m_Calls.Clear();
+        public void Invoke(T0 arg0) { foreach (var c in m_Calls.ToArray()) c(arg0); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour { }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        // True only while the device stand-in delivers a pointer event to the UI; a tap is off the UI.
+        public bool IsPointerOverGameObject() => Player.s_PointerOverUI;
+        public bool IsPointerOverGameObject(int pointerId) => Player.s_PointerOverUI;
+
+        void OnEnable() { current = this; }
+        void OnDisable() { if (current == this) current = null; }
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public int pointerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 pressPosition { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+    using UnityEngine.EventSystems;
+
+    public class Graphic : UIBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public string text { get; set; } = "";
+        public int fontSize { get; set; } = 14;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        Sprite m_Override;
+        public Sprite sprite { get; set; }
+        public Sprite overrideSprite { get => m_Override != null ? m_Override : sprite; set => m_Override = value; }
+        public float fillAmount { get; set; } = 1f;
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    // Clicked by the device stand-in ("click PATH"), which invokes onClick.
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+    }
+
+    public class ToggleGroup : UIBehaviour { }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        public ToggleGroup group { get; set; }
+        bool m_IsOn = true;
+
+        // Turning one on turns the others of its group off (a group on the parent counts too).
+        public bool isOn
+        {
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                var g = group != null ? group : transform.parent != null ? transform.parent.GetComponent<ToggleGroup>() : null;
+                if (value && g != null)
+                    foreach (var t in g.GetComponentsInChildren<Toggle>(true))
+                        if (t != this && (t.group == g || t.transform.parent == g.transform)) t.isOn = false;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public class OnChangeEvent : UnityEvent<string> { }
+        string m_Text = "";
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public string text
+        {
+            get => m_Text;
+            set { value = value ?? ""; if (m_Text == value) return; m_Text = value; onValueChanged.Invoke(value); }
+        }
+    }
+}
