@@ -76,7 +76,7 @@ namespace UnityEngine
             for (var t = go.transform; t != null; t = t.parent)
             {
                 var button = kind == "click" ? t.GetComponent<Button>() : null;
-                if (button != null && !(button.isActiveAndEnabled && button.interactable)) button = null;
+                if (button != null && !button.isActiveAndEnabled) button = null;
                 var handlers = t.GetComponents<IEventSystemHandler>();
                 bool any = button != null;
                 foreach (var h in handlers)
@@ -140,7 +140,6 @@ namespace UnityEngine
         public static float GetAxis(string axisName) => axisName == "Horizontal" ? s_AxisX : axisName == "Vertical" ? s_AxisY : 0f;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_MouseDown;
         public static bool GetMouseButton(int button) => button == 0 && s_MouseDown;
-        public static Vector3 mousePosition => new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 
         internal static void BeginFrame() { s_MouseDown = s_TapPending; s_TapPending = false; }
         internal static void EndFrame() { s_MouseDown = false; }

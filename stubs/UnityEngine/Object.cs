@@ -322,7 +322,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Player.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Player.s_Invokes.RemoveAll(i => i.m_Owner == this);
         public void CancelInvoke(string methodName) => Player.s_Invokes.RemoveAll(i => i.m_Owner == this && i.m_Method == methodName);
-        public bool IsInvoking(string methodName) => Player.s_Invokes.Exists(i => i.m_Owner == this && i.m_Method == methodName);
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -61,14 +61,9 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
         public bool useGravity = true;
-        public bool isKinematic;
     }
 
-    public class Rigidbody2D : Component
-    {
-        public Vector2 velocity;
-        public float mass = 1f;
-    }
+    public class Rigidbody2D : Component { }
 
     public class Collision
     {
@@ -100,6 +95,7 @@ namespace UnityEngine
 
         // Each frame: OnTriggerEnter / Stay / Exit between overlapping colliders where one is a
         // trigger or has a Rigidbody, to both objects (and to a Rigidbody's object above them).
+        // Colliders of one Rigidbody never touch each other.
         internal static void Step()
         {
             var all = Colliders();
@@ -108,7 +104,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject) continue;
+                    if (a.gameObject == b.gameObject || (a.m_Rb != null && a.m_Rb == b.m_Rb)) continue;
                     if (!(a.isTrigger || b.isTrigger || a.m_Rb != null || b.m_Rb != null)) continue;
                     if (!a.Overlaps(b)) continue;
                     var pair = new KeyValuePair<Collider, Collider>(a, b);

@@ -26,7 +26,7 @@ namespace UnityEngine
         static List<KeyValuePair<Object, float>> s_TimedDestroys = new List<KeyValuePair<Object, float>>();
         static Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
         static Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
-        internal static string s_PendingScene, s_LoadedScene = "";
+        internal static string s_PendingScene;
         internal static float s_Time, s_DeltaTime;
         internal static int s_Frame;
         internal static volatile bool s_Quit;
@@ -61,7 +61,6 @@ namespace UnityEngine
             }
             foreach (var root in s_Roots.ToArray()) if (!root.m_KeepOnLoad) DestroyNow(root);
             ProcessDestroys();
-            s_LoadedScene = name;
             try { build(); } catch (Exception e) { Debug.LogException(e); }
         }
 
@@ -452,7 +451,6 @@ namespace UnityEngine
         public static float time => Player.s_Time;
         public static float deltaTime => Player.s_DeltaTime;
         public static float realtimeSinceStartup => Player.Now;
-        public static int frameCount => Player.s_Frame;
     }
 
     public sealed class AsyncOperation : YieldInstruction
@@ -467,8 +465,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool isPlaying => true;
-        public static string loadedLevelName => Player.s_LoadedScene;
         public static void LoadLevel(string name) { Player.s_PendingScene = name; }
         public static AsyncOperation LoadLevelAsync(string name)
         {
@@ -486,9 +482,6 @@ namespace UnityEngine
         public static void Log(object message) => Player.Print("Log", message);
         public static void LogWarning(object message) => Player.Print("Warning", message);
         public static void LogError(object message) => Player.Print("Error", message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
@@ -527,9 +520,6 @@ namespace UnityEngine
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-        public static int GetInt(string key, int defaultValue = 0) => int.TryParse(GetString(key, null), out var v) ? v : defaultValue;
-        public static void SetInt(string key, int value) => SetString(key, value.ToString());
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()

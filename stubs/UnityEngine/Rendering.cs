@@ -56,12 +56,7 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
 
-    public class ParticleSystem : Component
-    {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-    }
+    public class ParticleSystem : Component { }
 
     public static class GL
     {
@@ -109,11 +104,6 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3((p.x - c.x) * PixelsPerUnit + Screen.width / 2f, (p.y - c.y) * PixelsPerUnit + Screen.height / 2f, p.z - c.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            var s = WorldToScreenPoint(p);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
 
         internal static Vector2 ToScreen(Vector3 world)
         {
@@ -150,14 +140,12 @@ namespace UnityEngine
         internal string m_Name;
         public bool IsName(string name) => m_Name == name;
         public float length => 0f;
-        public float normalizedTime => 0f;
     }
 
     public struct AnimatorClipInfo
     {
         internal AnimationClip m_Clip;
         public AnimationClip clip => m_Clip;
-        public float weight => 1f;
     }
 
     // Remembers the state played, its speed and float parameters; clips have no length.
@@ -180,22 +168,9 @@ namespace UnityEngine
             m_State == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { m_Clip = new AnimationClip { name = m_State } } };
     }
 
-    public struct Keyframe
-    {
-        public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
-    }
-
-    public class AnimationCurve
-    {
-        public Keyframe[] keys = new Keyframe[0];
-    }
-
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
-
-    public class WWW
-    {
-        public string url { get; }
-        public WWW(string url) { this.url = url; }
-    }
+    // Named by MyLuaGenConfig's lists only.
+    public struct Keyframe { }
+    public class AnimationCurve { }
+    public enum RuntimePlatform { WindowsPlayer, Android, LinuxPlayer }
+    public class WWW { }
 }

@@ -1,11 +1,10 @@
 // Stands in for Unity's Transform and RectTransform: the hierarchy, local and world placement
 // (position, rotation, scale), Find by relative or absolute path.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal List<Transform> m_Children = new List<Transform>();
@@ -16,7 +15,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_Position; set => m_Position = value; }
         public Quaternion localRotation { get => m_Rotation; set => m_Rotation = value; }
         public Vector3 localScale { get => m_Scale; set => m_Scale = value; }
-        public Vector3 localEulerAngles { get => m_Rotation.eulerAngles; set => m_Rotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -31,8 +29,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_Parent != null ? Vector3.Scale(m_Parent.lossyScale, m_Scale) : m_Scale;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -57,7 +53,6 @@ namespace UnityEngine
             if (list != null) { list.Remove(this); list.Add(this); }
             else if (Player.s_Roots.Remove(gameObject)) Player.s_Roots.Add(gameObject);
         }
-        public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
