@@ -12,8 +12,8 @@ public class MySingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // A destroyed instance compares equal to null, so the scene is searched again.
-            if (m_instance == null)
+            // Only looked up when no instance ever woke; a destroyed one stays until the next wakes.
+            if ((object)m_instance == null)
             {
                 m_instance = FindObjectOfType<T>();
             }

@@ -40,17 +40,14 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Clone(original, null);
         public static Object Instantiate(Object original, Transform parent) => Clone(original, parent);
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            var all = Player.FindComponents(type);
-            return all.Count > 0 ? all[0] : null;
+            var all = Player.FindComponents(typeof(T));
+            return all.Count > 0 ? (T)(Object)all[0] : null;
         }
         public static T[] FindObjectsOfType<T>() where T : Object => Player.FindComponents(typeof(T)).ConvertAll(c => (T)(Object)c).ToArray();
-        public static Object[] FindObjectsOfType(Type type) => Player.FindComponents(type).ToArray();
 
         // Instantiate: a GameObject is cloned with its children and components; fields that point
         // into the cloned hierarchy are remapped to the clones. Other objects are copied shallowly.
@@ -155,10 +152,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, false) { }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool template, bool rect)
         {
             this.name = name;
@@ -315,12 +308,10 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
-        public void StopCoroutine(IEnumerator routine) => Player.s_Coroutines.ForEach(c => { if (c.m_Owner == this && c.m_Stack.Contains(routine)) c.m_Done = true; });
         public void StopAllCoroutines() => Player.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Player.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Player.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Player.s_Invokes.RemoveAll(i => i.m_Owner == this);
         public void CancelInvoke(string methodName) => Player.s_Invokes.RemoveAll(i => i.m_Owner == this && i.m_Method == methodName);
     }
 

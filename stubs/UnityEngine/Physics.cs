@@ -65,11 +65,7 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component { }
 
-    public class Collision
-    {
-        public Collider collider;
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-    }
+    public class Collision { }
 
     public static class Physics
     {

@@ -126,6 +126,7 @@ namespace UnityEngine
                 Volatile.Write(ref eof, true);
             }) { IsBackground = true };
             reader.Start();
+            s_Quit = false;
             s_InRun = true;
             s_WaitUntil = 0;
             double next = Now;
@@ -219,23 +220,26 @@ namespace UnityEngine
         // Calls a message by name (public or private, also declared on a base class) and logs what it throws.
         internal static object Send(MonoBehaviour mb, string message, params object[] args)
         {
-            var m = FindMethod(mb.GetType(), message);
+            var m = FindMethod(mb.GetType(), message, args.Length);
             if (m == null) return null;
             int n = m.GetParameters().Length;
-            if (n != args.Length && n != 0) return null;
             try { return m.Invoke(mb, n == 0 ? null : args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             catch (Exception e) { Debug.LogException(e); }
             return null;
         }
 
-        internal static MethodInfo FindMethod(Type type, string name)
+        // The most derived one taking argc parameters, or none.
+        internal static MethodInfo FindMethod(Type type, string name, int argc)
         {
-            string key = type.FullName + ":" + name;
+            string key = type.FullName + ":" + name + ":" + argc;
             if (s_Methods.TryGetValue(key, out var m)) return m;
             for (var t = type; m == null && t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
                 foreach (var mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (mi.Name == name && !mi.IsGenericMethod) { m = mi; break; }
+                {
+                    int n = mi.GetParameters().Length;
+                    if (mi.Name == name && !mi.IsGenericMethod && (n == argc || n == 0)) { m = mi; if (n == argc) break; }
+                }
             return s_Methods[key] = m;
         }
 
@@ -415,7 +419,7 @@ namespace UnityEngine
                 if (e.m_Owner.m_Destroyed) { s_Invokes.Remove(e); continue; }
                 if (e.m_Rate < 0) s_Invokes.Remove(e);
                 else e.m_Time = Math.Max(e.m_Time + e.m_Rate, e.m_Rate > 0 ? e.m_Time : s_Time + 0.001f);
-                var m = FindMethod(e.m_Owner.GetType(), e.m_Method);
+                var m = FindMethod(e.m_Owner.GetType(), e.m_Method, 0);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + e.m_Owner.GetType().Name + "." + e.m_Method + " couldn't be called.");
                 else Send(e.m_Owner, e.m_Method);
             }

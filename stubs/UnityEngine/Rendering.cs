@@ -24,15 +24,13 @@ namespace UnityEngine
     {
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
         public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; name = source.name; }
-        internal Material() : this((Shader)null) { }
 
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
-        readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
-        public void SetColor(string name, Color value) => m_Values[name] = value;
-        public void SetFloat(string name, float value) => m_Values[name] = value;
-        public void SetTextureScale(string name, Vector2 value) => m_Values[name + "_ST"] = value;
-        public void SetTextureOffset(string name, Vector2 value) => m_Values[name + "_Offset"] = value;
+        public void SetColor(string name, Color value) { }
+        public void SetFloat(string name, float value) { }
+        public void SetTextureScale(string name, Vector2 value) { }
+        public void SetTextureOffset(string name, Vector2 value) { }
         public bool SetPass(int pass) => true;
     }
 
@@ -46,11 +44,8 @@ namespace UnityEngine
             set { m_Shared = value; m_Instance = null; }
         }
         // The first access makes a copy for this renderer, named "... (Instance)".
-        public Material material
-        {
-            get => m_Instance ?? (m_Instance = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" });
-            set { m_Instance = value; }
-        }
+        public Material material =>
+            m_Instance ?? (m_Instance = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" });
     }
 
     public class MeshRenderer : Renderer { }

@@ -20,7 +20,7 @@
 //   - A Toggle whose parent has a ToggleGroup belongs to that group.
 //   - Lines starting with '#' are comments.
 // The loaded prefab is a template outside the scene (no Awake); Instantiate clones it into the scene.
-// Sprite, Texture2D, Texture, Shader, AudioClip and Material load as blank placeholders when any
+// Sprite, Texture2D, Shader and AudioClip load as blank placeholders when any
 // file <path>.* exists, else null; <path>.txt/.json/.bytes/.xml/.csv load as TextAsset.
 // LAYERS: LayerMask.NameToLayer reads "index name" lines from
 // <Resources>/../ProjectSettings/TagManager.txt ('#' comments); 0 Default, 1 TransparentFX,
@@ -42,8 +42,6 @@ namespace UnityEngine
 
         internal static void Clear() => s_Cache.Clear();
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type type)
         {
             type = type ?? typeof(Object);
@@ -74,8 +72,7 @@ namespace UnityEngine
                     string file = FindFile(path, ext);
                     if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
                 }
-            if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Shader)
-                || type == typeof(AudioClip) || type == typeof(Material))
+            if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Shader) || type == typeof(AudioClip))
                 if (FindFile(path, ".*") != null)
                 {
                     var o = (Object)Activator.CreateInstance(type, true);
@@ -256,7 +253,6 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         public TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
-        public byte[] bytes => m_Bytes;
         public string text
         {
             get
@@ -273,13 +269,9 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
-    public struct LayerMask
+    public static class LayerMask
     {
         internal static Dictionary<int, string> s_Names;
-        public int value;
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 
         static Dictionary<int, string> Names
         {
@@ -304,13 +296,6 @@ namespace UnityEngine
         {
             foreach (var kv in Names) if (kv.Value == layerName) return kv.Key;
             return -1;
-        }
-        public static string LayerToName(int layer) => Names.TryGetValue(layer, out var n) ? n : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase { }
 
@@ -18,14 +17,6 @@ namespace UnityEngine.Events
         public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
-        public void Invoke(T0 arg0) { foreach (var c in m_Calls.ToArray()) c(arg0); }
-    }
 }
 
 namespace UnityEngine.EventSystems
@@ -98,8 +89,6 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public ToggleGroup group { get; set; }
         bool m_IsOn = true;
 
@@ -115,20 +104,12 @@ namespace UnityEngine.UI
                 if (value && g != null)
                     foreach (var t in g.GetComponentsInChildren<Toggle>(true))
                         if (t != this && (t.group == g || t.transform.parent == g.transform)) t.isOn = false;
-                onValueChanged.Invoke(value);
             }
         }
     }
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
-        string m_Text = "";
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public string text
-        {
-            get => m_Text;
-            set { value = value ?? ""; if (m_Text == value) return; m_Text = value; onValueChanged.Invoke(value); }
-        }
+        public string text { get; set; } = "";
     }
 }
