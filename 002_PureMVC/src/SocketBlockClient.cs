@@ -198,7 +198,9 @@ public class SocketBlockClient
         m_RecvList.Clear();
         m_SendList.Clear();
 
-		if (m_Threadsend != null)
+		// A worker closing on its own error ends by returning; aborting itself crashed Mono when
+		// the owner aborted it at the same time.
+		if (m_Threadsend != null && m_Threadsend != Thread.CurrentThread)
 		{
 			try
 			{
@@ -210,11 +212,13 @@ public class SocketBlockClient
             {
             }
         }
-		if (m_Threadrecv != null)
+		if (m_Threadrecv != null && m_Threadrecv != Thread.CurrentThread)
 		{
 			try
 			{
-				m_Threadrecv.Abort();
+				// The closed socket ends the receive thread; aborting it inside a socket call crashed Mono.
+				if (!m_Threadrecv.Join(500))
+					m_Threadrecv.Abort();
 				m_Threadrecv.Join();
 				m_Threadrecv = null;
 			}

@@ -185,27 +185,30 @@ public class UDPSocket
     // 关闭
     public void Close()
     {
-        if (null != m_Socket)
+        // A UDP socket is never Connected, so it is closed either way; that also ends a blocked ReceiveFrom.
+        Socket socket = m_Socket;
+        m_Socket = null;
+        if (null != socket)
         {
-            if (m_Socket.Connected)
+            if (socket.Connected)
             {
-                m_Socket.Shutdown(SocketShutdown.Both);
-                m_Socket.Close();
+                socket.Shutdown(SocketShutdown.Both);
             }
-            m_Socket = null;
+            socket.Close();
         }
         m_RecvList.Clear();
         m_SendList.Clear();
         // Join after Abort so the thread has ended before its reference is dropped.
-        if (m_SendThread != null)
+        if (m_SendThread != null && m_SendThread != Thread.CurrentThread)
         {
             m_SendThread.Abort();
             m_SendThread.Join();
             m_SendThread = null;
         }
-        if (m_RecvThread != null)
+        if (m_RecvThread != null && m_RecvThread != Thread.CurrentThread)
         {
-            m_RecvThread.Abort();
+            if (!m_RecvThread.Join(500))
+                m_RecvThread.Abort();
             m_RecvThread.Join();
             m_RecvThread = null;
         }

@@ -7,11 +7,11 @@ using Xunit;
 
 /// <summary>
 /// The game as the player starts it: the host's scenes, the device commands, and the battle server
-/// stand-in in process on the port the server buttons use.
+/// stand-in in process (on the port the server buttons use when they are clicked, else on any free one).
 /// </summary>
 public class GameFlowTests : IDisposable
 {
-    readonly BattleServer.Server m_server = new BattleServer.Server { Port = 9806, Monsters = 0 };
+    internal readonly BattleServer.Server m_server = new BattleServer.Server { Port = 0, Monsters = 0 };
 
     public GameFlowTests()
     {
@@ -49,9 +49,10 @@ public class GameFlowTests : IDisposable
     {
         m_server.Players = players;
         m_server.Start();
-        PureSingleton<GlobalData>.instance.m_CommonServerData = new tagServerData { ip = "127.0.0.1", port = 9806 };
+        PureSingleton<GlobalData>.instance.m_CommonServerData = new tagServerData { ip = "127.0.0.1", port = m_server.Port };
         Player.LoadScene("EatMain");
         Until(() => Find("Input_Name") != null);
+        Player.Step();
     }
 
     /// <summary>
@@ -63,6 +64,7 @@ public class GameFlowTests : IDisposable
         Player.Command("type Input_Name " + name);
         Player.Command("down bg");
         Until(() => Find("UI_SelectHero(Clone)") != null);
+        Player.Step();
         Player.Command("click go");
         Until(() => UIBattle.instance.m_MyRole != null);
         return UIBattle.instance.m_MyRole;
@@ -71,6 +73,7 @@ public class GameFlowTests : IDisposable
     [Fact]
     public void ServerButtonStoresServerAndLoadingScreenEntersArena()
     {
+        m_server.Port = 9806;
         m_server.Start();
         UILoading.LoadNewSceneIndependen("GameStart");
         Until(() => Find("PercentText") != null);
@@ -140,7 +143,7 @@ public class GameFlowTests : IDisposable
     }
 
     [Fact]
-    public void HeroSelectCountsDownGoesBackOrChoosesHero()
+    public void HeroSelectCountsDownAndGoesBackToChooseRole()
     {
         EnterEatMain();
         Player.Command("down bg");
@@ -153,23 +156,32 @@ public class GameFlowTests : IDisposable
         Player.Command("click back");
         Player.Step();
         Assert.Null(Find("UI_SelectHero(Clone)"));
-        Until(() => Find("Input_Name") != null);
+        Assert.NotNull(Find("Input_Name"));
+        Player.RunFor(9f);
+        Assert.Null(UIBattle.instance.m_MyRole);
+    }
 
+    [Fact]
+    public void ChosenHeroIsSentWithGo()
+    {
+        EnterEatMain();
         Player.Command("down bg");
         Until(() => Find("UI_SelectHero(Clone)") != null);
+        Player.Step();
         Player.Command("toggle hero2");
         Find("hero1").GetComponent<Toggle>().isOn = false;
         Player.Command("click go");
+        Player.Step();
+        Assert.Null(Find("UI_SelectHero(Clone)"));
         Until(() => UIBattle.instance.m_MyRole != null);
         Assert.Equal(2001, UIBattle.instance.m_MyRole.m_nTemplateId);
-        Assert.Null(Find("UI_SelectHero(Clone)"));
     }
 
     [Fact]
     public void OwnFishSpawnsAtBornPointAndSecondPlayerAppears()
     {
         EnterEatMain(2);
-        using (Peer peer = new Peer(9806))
+        using (Peer peer = new Peer(m_server.Port))
         {
             Player.Command("type Input_Name 大白鲨");
             Player.Command("down bg");
@@ -177,6 +189,7 @@ public class GameFlowTests : IDisposable
             int peerRole = peer.Join(3001, "小胖");
             Until(() => Find("UI_SelectHero(Clone)") != null);
             Until(() => GameUtil.FindPlayer(peerRole) != null);
+            Player.Step();
             Player.Command("click go");
             Until(() => UIBattle.instance.m_MyRole != null);
 

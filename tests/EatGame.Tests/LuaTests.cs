@@ -220,6 +220,7 @@ public class LuaTests
     public void SdkLoginFromLuaReachesLuaCallbacks()
     {
         LuaEngine engine = StartLua();
+        int oldGuid = PureSingleton<GlobalData>.instance.m_nGUID;
         PureSingleton<GlobalData>.instance.m_nGUID = 0;
         string account = Environment.GetEnvironmentVariable("QUICKSDK_ACCOUNT");
         try
@@ -244,6 +245,7 @@ public class LuaTests
         finally
         {
             Environment.SetEnvironmentVariable("QUICKSDK_ACCOUNT", account);
+            PureSingleton<GlobalData>.instance.m_nGUID = oldGuid;
         }
     }
 
@@ -251,8 +253,11 @@ public class LuaTests
     public void SdkActionsFromLuaReachTheStandIn()
     {
         LuaEngine engine = StartLua();
-        PureSingleton<GlobalData>.instance.m_nGUID = 77;
-        PureSingleton<GlobalData>.instance.m_CommonServerData = new tagServerData { ip = "10.0.0.9", port = 1 };
+        GlobalData data = PureSingleton<GlobalData>.instance;
+        int oldGuid = data.m_nGUID;
+        tagServerData oldServer = data.m_CommonServerData;
+        data.m_nGUID = 77;
+        data.m_CommonServerData = new tagServerData { ip = "10.0.0.9", port = 1 };
         FieldInfo quit = typeof(Player).GetField("s_Quit", BindingFlags.NonPublic | BindingFlags.Static);
         string log = Capture(() => engine.DoString(@"
             local sdk = CS.SDKEventHandle.instance
@@ -272,5 +277,7 @@ public class LuaTests
         engine.DoString("CS.SDKEventHandle.instance:onExit()");
         Assert.Equal(true, quit.GetValue(null));
         Player.Reset();
+        data.m_nGUID = oldGuid;
+        data.m_CommonServerData = oldServer;
     }
 }
