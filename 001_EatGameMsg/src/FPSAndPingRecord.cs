@@ -20,7 +20,7 @@ public class FPSAndPingRecord : MySingleton<BattleMain>
     private float m_pLimitdTime = 60f;
     private float m_pCurrentTime;
 
-    private static long m_pLastFps = 0;
+    private long m_pLastFps = 0;
     private long m_pFrameCount;
     private long m_pLastFrameTime;
 

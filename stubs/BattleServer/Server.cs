@@ -202,7 +202,8 @@ namespace BattleServer
                 case 1170: ChooseRole(c, pBody); break;
                 case 1180:                                                      // role, state, speed, x, y, ...
                     SetPos(c, BitConverter.ToSingle(pBody, 12), BitConverter.ToSingle(pBody, 16));
-                    SendRoom(c, 1180, pBody, false);
+                    // The sender gets its own copy too: the client takes its own input back from it.
+                    SendRoom(c, 1180, pBody, true);
                     break;
                 case 1510:                                                      // role, x, y, hp, exp
                     SetPos(c, BitConverter.ToSingle(pBody, 4), BitConverter.ToSingle(pBody, 8));

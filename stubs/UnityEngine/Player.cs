@@ -351,7 +351,8 @@ namespace UnityEngine
             c.m_Stack.Push(routine);
             s_Coroutines.Add(c);
             Advance(c);
-            return c;
+            // As in Unity, a coroutine that ends within its first step gives null.
+            return c.m_Done ? null : c;
         }
 
         internal static void StopCoroutines(MonoBehaviour mb)

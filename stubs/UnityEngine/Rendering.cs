@@ -23,14 +23,21 @@ namespace UnityEngine
     public class Material : Object
     {
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
-        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; name = source.name; }
+        public Material(Material source)
+        {
+            shader = source.shader; mainTexture = source.mainTexture; name = source.name;
+            m_Scales = new Dictionary<string, Vector2>(source.m_Scales); m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
+        }
+        Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>(), m_Offsets = new Dictionary<string, Vector2>();
 
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
         public void SetColor(string name, Color value) { }
         public void SetFloat(string name, float value) { }
-        public void SetTextureScale(string name, Vector2 value) { }
-        public void SetTextureOffset(string name, Vector2 value) { }
+        public void SetTextureScale(string name, Vector2 value) { m_Scales[name] = value; }
+        public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
+        public Vector2 GetTextureScale(string name) => m_Scales.TryGetValue(name, out var v) ? v : new Vector2(1, 1);
+        public Vector2 GetTextureOffset(string name) => m_Offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
         public bool SetPass(int pass) => true;
     }
 

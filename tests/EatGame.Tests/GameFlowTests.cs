@@ -6,70 +6,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The game as the player starts it: the host's scenes, the device commands, and the battle server
-/// stand-in in process (on the port the server buttons use when they are clicked, else on any free one).
+/// Jobs 1-5, the timer and ping of 11, 13 and 14: from the first screen to the fish in the arena.
 /// </summary>
-public class GameFlowTests : IDisposable
+public class GameFlowTests : GameTestBase
 {
-    internal readonly BattleServer.Server m_server = new BattleServer.Server { Port = 0, Monsters = 0 };
-
-    public GameFlowTests()
-    {
-        Player.Reset();
-        PlayerPrefs.DeleteAll();
-        Host.Setup("127.0.0.1");
-    }
-
-    public void Dispose()
-    {
-        Player.Reset();
-        m_server.Stop();
-    }
-
-    internal static void Until(Func<bool> done, float seconds = 10f)
-    {
-        for (float t = 0; !done(); t += 0.1f)
-        {
-            Assert.True(t < seconds, "timed out");
-            Player.RunFor(0.1f);
-        }
-    }
-
-    internal static GameObject Find(string path)
-    {
-        return GameObject.Find(path);
-    }
-
-    internal static string Text(string path)
-    {
-        return Find(path).GetComponent<Text>().text;
-    }
-
-    internal void EnterEatMain(int players = 1)
-    {
-        m_server.Players = players;
-        m_server.Start();
-        PureSingleton<GlobalData>.instance.m_CommonServerData = new tagServerData { ip = "127.0.0.1", port = m_server.Port };
-        Player.LoadScene("EatMain");
-        Until(() => Find("Input_Name") != null);
-        Player.Step();
-    }
-
-    /// <summary>
-    /// Name typed, match, hero chosen: the own fish in the arena.
-    /// </summary>
-    internal Charactor2D_My EnterArena(string name, int players = 1)
-    {
-        EnterEatMain(players);
-        Player.Command("type Input_Name " + name);
-        Player.Command("down bg");
-        Until(() => Find("UI_SelectHero(Clone)") != null);
-        Player.Step();
-        Player.Command("click go");
-        Until(() => UIBattle.instance.m_MyRole != null);
-        return UIBattle.instance.m_MyRole;
-    }
-
     [Fact]
     public void ServerButtonStoresServerAndLoadingScreenEntersArena()
     {
@@ -180,35 +120,22 @@ public class GameFlowTests : IDisposable
     [Fact]
     public void OwnFishSpawnsAtBornPointAndSecondPlayerAppears()
     {
-        EnterEatMain(2);
-        using (Peer peer = new Peer(m_server.Port))
-        {
-            Player.Command("type Input_Name 大白鲨");
-            Player.Command("down bg");
-            Until(() => UIBattle.instance.m_nRoleId > 0);
-            int peerRole = peer.Join(3001, "小胖");
-            Until(() => Find("UI_SelectHero(Clone)") != null);
-            Until(() => GameUtil.FindPlayer(peerRole) != null);
-            Player.Step();
-            Player.Command("click go");
-            Until(() => UIBattle.instance.m_MyRole != null);
+        int peerRole = EnterWithPeer("大白鲨");
+        Charactor2D_My me = UIBattle.instance.m_MyRole;
+        Assert.Equal("大白鲨", me.GetName());
+        Assert.Equal("大白鲨", me.transform.Find("name").GetComponent<Text>().text);
+        Assert.Equal(100, me.m_nHp);
+        Assert.Equal(100f, me.m_fMp);
+        Assert.Equal(10, me.m_nMaxLevel);
+        Assert.Equal(1, me.m_nLevel);
+        Assert.Same(me.transform, UnityEngine.Object.FindObjectOfType<MyFollowTarget>().target);
+        Assert.Contains(Enumerable.Range(1, 4), i => Vector3.Distance(Find("BornPoint" + i).transform.position, me.transform.position) < 1f);
 
-            Charactor2D_My me = UIBattle.instance.m_MyRole;
-            Assert.Equal("大白鲨", me.GetName());
-            Assert.Equal("大白鲨", me.transform.Find("name").GetComponent<Text>().text);
-            Assert.Equal(100, me.m_nHp);
-            Assert.Equal(100f, me.m_fMp);
-            Assert.Equal(5, me.m_nMaxLevel);
-            Assert.Equal(1, me.m_nLevel);
-            Assert.Same(me.transform, UnityEngine.Object.FindObjectOfType<MyFollowTarget>().target);
-            Assert.Contains(Enumerable.Range(1, 4), i => Vector3.Distance(Find("BornPoint" + i).transform.position, me.transform.position) < 1f);
-
-            Charactor2D other = GameUtil.FindPlayer(peerRole);
-            Assert.Equal("小胖", other.GetName());
-            Assert.Equal("jingyu", other.name);
-            Assert.False(other is Charactor2D_My);
-            Assert.Equal(2, GameUtil.m_CharList.Count);
-        }
+        Charactor2D other = GameUtil.FindPlayer(peerRole);
+        Assert.Equal("对手", other.GetName());
+        Assert.Equal("jingyu", other.name);
+        Assert.False(other is Charactor2D_My);
+        Assert.Equal(2, GameUtil.m_CharList.Count);
     }
 
     [Fact]

@@ -45,13 +45,13 @@ class Peer : IDisposable
         m_client.GetStream().Write(ms.ToArray(), 0, (int)ms.Length);
     }
 
-    public byte[] WaitFor(int id)
+    public byte[] WaitFor(int id, Func<byte[], bool> wanted = null)
     {
         for (int i = 0; i < 500; i++)
         {
             lock (m_got)
             {
-                int at = m_got.FindIndex(m => m.Key == id);
+                int at = m_got.FindIndex(m => m.Key == id && (wanted == null || wanted(m.Value)));
                 if (at >= 0)
                 {
                     byte[] body = m_got[at].Value;
@@ -81,6 +81,14 @@ class Peer : IDisposable
         w.Write(utf);
         Send(1170, ms.ToArray());
         return roleId;
+    }
+
+    /// <summary>
+    /// A message for the other players of the room (1162), as NetMsg_Game sends its own.
+    /// </summary>
+    public void SendToOthers(int nCommand, byte[] body)
+    {
+        Send(1162, ProtobufHelper.Serialize(new EatGameMsg.MsgSendToAllPlayer { nCommand = nCommand, extraMsg = body }));
     }
 
     public void Dispose()
