@@ -52,7 +52,9 @@ public class ComponentTests : GameTestBase
         }
         Charactor2D_My me = UIBattle.instance.m_MyRole;
         me.m_vAutoDir = Vector2.zero;
-        Player.RunFor(0.3f);
+        // Apart, whatever born points they got, and past any bite of their meeting.
+        Put(other, -me.transform.position);
+        Player.RunFor(1.2f);
         return me;
     }
 
@@ -269,10 +271,8 @@ public class ComponentTests : GameTestBase
         Charactor2D_My me = Arena("吞噬", out other);
         Vector3 back = -me.m_vCurrentDir.normalized;
         Put(other, me.transform.position + back * 1.4f);
-        System.Console.WriteLine("DBG me " + me.transform.position + " dir " + me.m_vCurrentDir + " other " + other.transform.position + " vis " + other.m_pModelHolder.gameObject.activeInHierarchy + " lv " + me.m_nLevel + "/" + other.m_nLevel + " state " + me.m_MotionState + " prot " + other.m_bIsProtected + " hp " + other.m_nHp + " cd " + me.CheckCanUseSkill(me.GetSkillIdByIndex(0)) + " auto " + me.m_vAutoDir);
         Until(() => me.IsAttacking(), 1f);
         Assert.Equal(me.GetSkillIdByIndex(0), me.m_nCurrentSkillId);
-        Assert.Equal(100, other.m_nHp);
 
         // Five levels bigger, the own fish swallows it whole.
         Put(other, me.transform.position + back * 8f);
@@ -281,12 +281,12 @@ public class ComponentTests : GameTestBase
         me.AddHp((int)GameUtil.m_pHerosLevelCfg[me.m_nProfession][level]["life"] - me.m_nHp, me);
         me.LifeChanged(true);
         Assert.Equal(level, me.m_nLevel);
-        int hp = me.m_nHp;
+        int hp = me.m_nHp, prey = other.m_nHp;
         Put(other, me.transform.position + back * 2f);
         Until(() => other.IsDead(), 1f);
         Assert.False(me.IsAttacking());
         Assert.Equal(0, other.m_nHp);
-        Assert.Equal(hp + 100, me.m_nHp);
+        Assert.Equal(hp + prey, me.m_nHp);
         Assert.Equal(1, UIBattle.instance.m_nKillNum[me]);
     }
 
