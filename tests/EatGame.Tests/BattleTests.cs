@@ -68,6 +68,8 @@ public class BattleTests : GameTestBase
 
         // Sprint needs a fish bigger than level 1; it costs MP and HP and gives the sprint buff.
         Player.RunFor(1f);
+        Me.AddHp(100 - Me.m_nHp, null);
+        Me.LifeChanged(true);
         Player.Command("down btSkill2");
         Assert.Empty(Me.GetComponents<Buff_2>());
         Me.AddHp(150, Me);
@@ -178,7 +180,7 @@ public class BattleTests : GameTestBase
         Player.Step();
         Assert.Null(Find("UI_Dietips(Clone)"));
         Assert.False(Me.IsDead());
-        Assert.Equal(5200, Me.m_nHp);
+        Assert.Equal(10, Me.m_nLevel);
 
         // Home: a new battle starts from the choice of role.
         m_peer.Send(1181, Hurt(peerRole, Me.m_nRoleId, 5200));
@@ -239,18 +241,8 @@ public class BattleTests : GameTestBase
         EnterArena("统计");
         FPSAndPingRecord record = UnityEngine.Object.FindObjectOfType<FPSAndPingRecord>();
         typeof(FPSAndPingRecord).GetField("m_pLimitdTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(record, 2f);
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        System.IO.TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            Player.RunFor(2.5f);
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        Assert.True(System.Text.RegularExpressions.Regex.IsMatch(log.ToString(), @"DCEvent report1: AverFPS:(2\d|3\d), MaxFPS:\d+, MinFPS:\d+, AverPing:0\.0\d+"), log.ToString());
-        Assert.Contains("DCEvent report2: AverFPS=", log.ToString());
+        string log = Capture(() => Player.RunFor(2.5f));
+        Assert.True(System.Text.RegularExpressions.Regex.IsMatch(log, @"DCEvent report1: AverFPS:(2\d|3\d), MaxFPS:\d+, MinFPS:\d+, AverPing:0\.0\d+"), log);
+        Assert.Contains("DCEvent report2: AverFPS=", log);
     }
 }

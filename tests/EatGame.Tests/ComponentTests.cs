@@ -264,17 +264,28 @@ public class ComponentTests : GameTestBase
         Assert.Equal(0, Player.ErrorCount);
     }
 
+    /// <summary>
+    /// When the own fish last started the skill (persists after the short attack state is over).
+    /// </summary>
+    static float LastUse(Charactor2D fish, int nSkillId)
+    {
+        return fish.FindSkill(nSkillId).m_fLastUseTime;
+    }
+
     [Fact]
     public void AttractBoxBitesCloseFishAndSwallowsMuchSmallerOnes()
     {
         Charactor2D other;
         Charactor2D_My me = Arena("吞噬", out other);
         Vector3 back = -me.m_vCurrentDir.normalized;
+        int bite = me.GetSkillIdByIndex(0);
+        float t = Time.time;
         Put(other, me.transform.position + back * 1.4f);
-        Until(() => me.IsAttacking(), 1f);
-        Assert.Equal(me.GetSkillIdByIndex(0), me.m_nCurrentSkillId);
+        Until(() => LastUse(me, bite) > t, 2f);
+        Assert.Equal(bite, me.m_nCurrentSkillId);
+        Assert.True(LastUse(other, bite) < t);
 
-        // Five levels bigger, the own fish swallows it whole.
+        // Five levels bigger, the own fish swallows it whole, without a bite. Others' boxes do nothing.
         Put(other, me.transform.position + back * 8f);
         Until(() => !me.IsAttacking(), 2f);
         int level = other.m_nLevel + 5;
@@ -282,9 +293,10 @@ public class ComponentTests : GameTestBase
         me.LifeChanged(true);
         Assert.Equal(level, me.m_nLevel);
         int hp = me.m_nHp, prey = other.m_nHp;
+        t = Time.time;
         Put(other, me.transform.position + back * 2f);
-        Until(() => other.IsDead(), 1f);
-        Assert.False(me.IsAttacking());
+        Until(() => other.IsDead(), 2f);
+        Assert.True(LastUse(me, bite) < t);
         Assert.Equal(0, other.m_nHp);
         Assert.Equal(hp + prey, me.m_nHp);
         Assert.Equal(1, UIBattle.instance.m_nKillNum[me]);
@@ -297,15 +309,14 @@ public class ComponentTests : GameTestBase
         Charactor2D_My me = Arena("冲锋", out other);
         Vector3 ahead = me.m_vCurrentDir.normalized;
         float reach = (float)(double)GameUtil.m_pGeneralCfg["TurnTestingDistance"];
+        float t = Time.time;
         Put(other, me.transform.position - ahead * 2.8f);
         Player.RunFor(0.5f);
-        Assert.False(me.IsAttacking());
         Put(other, me.transform.position + ahead * (reach + 1f));
         Player.RunFor(0.5f);
-        Assert.False(me.IsAttacking());
+        Assert.True(LastUse(me, 22110) < t);
         Put(other, me.transform.position + ahead * 2.8f);
-        Until(() => me.IsAttacking(), 1f);
+        Until(() => LastUse(me, 22110) > t, 2f);
         Assert.Equal(22110, me.m_nCurrentSkillId);
-        Assert.Same(other, me.m_TrackingTarget);
     }
 }

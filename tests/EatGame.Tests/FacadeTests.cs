@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using Xunit;
@@ -95,18 +94,7 @@ public class FacadeTests
     public void UnobservedNotificationIsReportedAsError()
     {
         AppFacade.Init();
-        StringWriter log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            AppFacade.instance.SendNotification("Nobody_Listens");
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        Assert.Contains("Can't Find Observers, notification: Nobody_Listens", log.ToString());
+        Assert.Contains("Can't Find Observers, notification: Nobody_Listens", GameTestBase.Capture(() => AppFacade.instance.SendNotification("Nobody_Listens")));
     }
 
     [Fact]
@@ -114,17 +102,6 @@ public class FacadeTests
     {
         AppFacade.Init();
         AppFacade.instance.RegisterCommand("CMD_NoLua", typeof(LuaCommand));
-        StringWriter log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            AppFacade.instance.SendNotification("CMD_NoLua");
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        Assert.Contains("Can't Find LuaCommand", log.ToString());
+        Assert.Contains("Can't Find LuaCommand", GameTestBase.Capture(() => AppFacade.instance.SendNotification("CMD_NoLua")));
     }
 }

@@ -1,6 +1,7 @@
 extern alias server;
 
 using System;
+using System.IO;
 using PureSingle;
 using UnityEngine;
 using UnityEngine.UI;
@@ -40,6 +41,25 @@ public abstract class GameTestBase : IDisposable
             Assert.True(t < seconds, "timed out");
             Player.RunFor(0.1f);
         }
+    }
+
+    /// <summary>
+    /// What the action writes to standard output (the engine's log).
+    /// </summary>
+    internal static string Capture(Action action)
+    {
+        StringWriter log = new StringWriter();
+        TextWriter old = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(old);
+        }
+        return log.ToString();
     }
 
     internal static GameObject Find(string path)

@@ -26,22 +26,6 @@ public class LuaTests
         return AppFacade.instance.m_LuaEngine;
     }
 
-    static string Capture(Action action)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        return log.ToString();
-    }
-
     [Fact]
     public void LuaCommandRunsUntilRemoved()
     {
@@ -104,7 +88,7 @@ public class LuaTests
         Assert.Null(AppFacade.instance.RetrieveMediator(cls));
 
         // Unknown table: only an error line. A missing window: logged and thrown to the caller.
-        Assert.Contains("[Error]", Capture(() => UIMgr.instance.Remove(cls)));
+        Assert.Contains("[Error]", GameTestBase.Capture(() => UIMgr.instance.Remove(cls)));
         ILuaTable bad = (ILuaTable)engine.DoString("return { UIResPath = function() return 'Prefabs/UI/NoSuchWindow' end }")[0];
         int errors = Player.ErrorCount;
         Assert.ThrowsAny<Exception>(() => AppFacade.instance.RegisterMediator(bad));
@@ -150,7 +134,7 @@ public class LuaTests
         Assert.Equal(7L, engine.CallClassFunc(counter, engine.GetFunction(counter, "Add"), 4)[0]);
         Assert.Null(engine.CallClassFunc(counter, "Missing"));
         int errors = Player.ErrorCount;
-        string log = Capture(() => Assert.Null(engine.CallGlobleFunc("fail")));
+        string log = GameTestBase.Capture(() => Assert.Null(engine.CallGlobleFunc("fail")));
         Assert.Equal(errors + 1, Player.ErrorCount);
         Assert.Contains("boom", log);
         Assert.True(engine.CheckTop());
@@ -259,7 +243,7 @@ public class LuaTests
         data.m_nGUID = 77;
         data.m_CommonServerData = new tagServerData { ip = "10.0.0.9", port = 1 };
         FieldInfo quit = typeof(Player).GetField("s_Quit", BindingFlags.NonPublic | BindingFlags.Static);
-        string log = Capture(() => engine.DoString(@"
+        string log = GameTestBase.Capture(() => engine.DoString(@"
             local sdk = CS.SDKEventHandle.instance
             sdk:onPay()
             sdk:onShowToolbar() sdk:onHideToolbar() sdk:onEnterUserCenter()
