@@ -27,7 +27,9 @@ public class BattleTests : GameTestBase
         // The own 1180 reaches the other player with the position.
         m_peer.WaitFor(1180, info => BitConverter.ToInt32(info, 0) == Me.m_nRoleId && BitConverter.ToSingle(info, 16) > start.y + 1f);
 
-        // Joystick let go: the fish runs on; a tap stops it, another starts it again.
+        // Joystick let go: the fish runs on; a tap stops it, another starts it again. (In a corner, where no
+        // other fish touches it and stops the run.)
+        Me.transform.position = new Vector3(-19, 15, 0);
         Player.Command("axis 0 0");
         Player.RunFor(0.3f);
         Assert.NotEqual(Vector2.zero, Me.m_vAutoDir);
@@ -115,6 +117,7 @@ public class BattleTests : GameTestBase
         Assert.True(Me.m_nHp > 100);
 
         // The other player's damage (1181) takes HP.
+        Until(() => !Me.m_bUnbeatable);
         int full = Me.m_nHp;
         m_peer.Send(1181, Hurt(peerRole, Me.m_nRoleId, 31));
         Until(() => Me.m_nHp < full - 20);
@@ -171,7 +174,9 @@ public class BattleTests : GameTestBase
     public void DeathTipNamesKillerAndRevivesOrGoesHome()
     {
         int peerRole = EnterWithPeer("倒霉蛋");
-        m_peer.Send(1181, Hurt(peerRole, Me.m_nRoleId, 100));
+        // Not while the shield of a hurt from a computer fish is up.
+        Until(() => !Me.m_bUnbeatable);
+        m_peer.Send(1181, Hurt(peerRole, Me.m_nRoleId, 99999));
         Until(() => Me.IsDead());
         Until(() => Find("UI_Dietips(Clone)") != null, 4f);
         Player.Step();
@@ -183,7 +188,8 @@ public class BattleTests : GameTestBase
         Assert.Equal(10, Me.m_nLevel);
 
         // Home: a new battle starts from the choice of role.
-        m_peer.Send(1181, Hurt(peerRole, Me.m_nRoleId, 5200));
+        Until(() => !Me.m_bUnbeatable);
+        m_peer.Send(1181, Hurt(peerRole, Me.m_nRoleId, 99999));
         Until(() => Find("UI_Dietips(Clone)") != null, 4f);
         Player.Step();
         Player.Command("click home/bg");

@@ -20,6 +20,7 @@ public class GameFlowTests : GameTestBase
         Player.RunFor(0.5f);
         Assert.InRange(int.Parse(Text("PercentText").TrimEnd('%')), 1, 99);
         Until(() => Find("001") != null);
+        Player.Step();
 
         Player.Command("click 002 (1)");
         Assert.Equal("127.0.0.1", PureSingleton<GlobalData>.instance.m_CommonServerData.ip);
