@@ -62,14 +62,6 @@ namespace PureMVC.Core
             }
         }
 
-        public virtual bool HasCommand(string notificationName)
-        {
-            lock (m_syncRoot)
-            {
-                return m_commandMap.ContainsKey(notificationName);
-            }
-        }
-
         public virtual void RemoveCommand(string notificationName)
         {
             lock (m_syncRoot)

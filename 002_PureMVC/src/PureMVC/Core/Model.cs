@@ -46,14 +46,6 @@ namespace PureMVC.Core
             }
         }
 
-        public virtual bool HasProxy(string proxyName)
-        {
-            lock (m_syncRoot)
-            {
-                return m_proxyMap.ContainsKey(proxyName);
-            }
-        }
-
         public virtual IProxy RemoveProxy(string proxyName)
         {
             IProxy proxy;

@@ -115,14 +115,6 @@ namespace PureMVC.Core
             }
         }
 
-        public virtual bool HasMediator(string mediatorName)
-        {
-            lock (m_syncRoot)
-            {
-                return m_mediatorMap.ContainsKey(mediatorName);
-            }
-        }
-
         public virtual IMediator RemoveMediator(string mediatorName)
         {
             IMediator mediator;

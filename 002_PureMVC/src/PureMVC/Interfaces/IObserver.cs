@@ -1,5 +1,3 @@
-using System;
-
 namespace PureMVC.Interfaces
 {
     /// <summary>
@@ -7,10 +5,6 @@ namespace PureMVC.Interfaces
     /// </summary>
     public interface IObserver
     {
-        Action<INotification> NotifyMethod { get; }
-
-        object NotifyContext { get; }
-
         void NotifyObserver(INotification notification);
 
         bool CompareNotifyContext(object obj);

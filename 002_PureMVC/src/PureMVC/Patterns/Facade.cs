@@ -47,11 +47,6 @@ namespace PureMVC.Patterns
             m_controller.RemoveCommand(notificationName);
         }
 
-        public bool HasCommand(string notificationName)
-        {
-            return m_controller.HasCommand(notificationName);
-        }
-
         public void RegisterProxy(IProxy proxy)
         {
             m_model.RegisterProxy(proxy);
@@ -67,11 +62,6 @@ namespace PureMVC.Patterns
             return m_model.RemoveProxy(proxyName);
         }
 
-        public bool HasProxy(string proxyName)
-        {
-            return m_model.HasProxy(proxyName);
-        }
-
         public void RegisterMediator(IMediator mediator)
         {
             m_view.RegisterMediator(mediator);
@@ -85,11 +75,6 @@ namespace PureMVC.Patterns
         public IMediator RemoveMediator(string mediatorName)
         {
             return m_view.RemoveMediator(mediatorName);
-        }
-
-        public bool HasMediator(string mediatorName)
-        {
-            return m_view.HasMediator(mediatorName);
         }
 
         public void SendNotification(string notificationName, object body = null, string type = null)

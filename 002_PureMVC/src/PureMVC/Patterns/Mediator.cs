@@ -5,26 +5,16 @@ namespace PureMVC.Patterns
 {
     public class Mediator : IMediator
     {
-        public const string NAME = "Mediator";
-
         protected string m_mediatorName;
-        protected object m_viewComponent;
 
-        public Mediator(string mediatorName = null, object viewComponent = null)
+        public Mediator(string mediatorName = null)
         {
-            m_mediatorName = mediatorName ?? NAME;
-            m_viewComponent = viewComponent;
+            m_mediatorName = mediatorName;
         }
 
         public string MediatorName
         {
             get { return m_mediatorName; }
-        }
-
-        public object ViewComponent
-        {
-            get { return m_viewComponent; }
-            set { m_viewComponent = value; }
         }
 
         public virtual IList<string> ListNotificationInterests()

@@ -16,10 +16,5 @@ namespace PureMVC.Patterns
         public object Body { get; set; }
 
         public string Type { get; set; }
-
-        public override string ToString()
-        {
-            return "Notification Name: " + Name + " Body: " + Body + " Type: " + Type;
-        }
     }
 }

@@ -5,24 +5,23 @@ namespace PureMVC.Patterns
 {
     public class Observer : IObserver
     {
+        private readonly Action<INotification> m_notifyMethod;
+        private readonly object m_notifyContext;
+
         public Observer(Action<INotification> notifyMethod, object notifyContext)
         {
-            NotifyMethod = notifyMethod;
-            NotifyContext = notifyContext;
+            m_notifyMethod = notifyMethod;
+            m_notifyContext = notifyContext;
         }
-
-        public Action<INotification> NotifyMethod { get; private set; }
-
-        public object NotifyContext { get; private set; }
 
         public void NotifyObserver(INotification notification)
         {
-            NotifyMethod(notification);
+            m_notifyMethod(notification);
         }
 
         public bool CompareNotifyContext(object obj)
         {
-            return NotifyContext == obj;
+            return m_notifyContext == obj;
         }
     }
 }

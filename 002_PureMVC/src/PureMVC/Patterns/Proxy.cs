@@ -4,14 +4,12 @@ namespace PureMVC.Patterns
 {
     public class Proxy : IProxy
     {
-        public const string NAME = "Proxy";
-
         protected string m_proxyName;
         protected object m_data;
 
         public Proxy(string proxyName = null, object data = null)
         {
-            m_proxyName = proxyName ?? NAME;
+            m_proxyName = proxyName;
             m_data = data;
         }
 
