@@ -147,10 +147,10 @@ public class GameUtil
     }
 
     /// <summary>
-    /// 视野内的敌人: living, unprotected players within radius and within angle/2 of the owner's facing,
-    /// with their distance.
+    /// 视野内的敌人: living, unprotected players within radius of from (the owner's position when not given)
+    /// and within angle/2 of the owner's facing, with their distance.
     /// </summary>
-    public static Dictionary<Charactor2D, float> CheckInSightEnemy(Charactor2D pOwner, List<Charactor2D> players, float radius, float angle)
+    public static Dictionary<Charactor2D, float> CheckInSightEnemy(Charactor2D pOwner, List<Charactor2D> players, float radius, float angle, Vector3? from = null)
     {
         Dictionary<Charactor2D, float> ret = new Dictionary<Charactor2D, float>();
         foreach (Charactor2D c in players)
@@ -159,7 +159,7 @@ public class GameUtil
             {
                 continue;
             }
-            Vector3 dir = c.transform.position - pOwner.transform.position;
+            Vector3 dir = c.transform.position - (from ?? pOwner.transform.position);
             dir.z = 0;
             if (dir.magnitude <= radius && Mathf.Abs(FromToAngle(pOwner.m_vCurrentDir, dir)) <= angle / 2f)
             {
@@ -176,7 +176,7 @@ public class GameUtil
     {
         List<Charactor2D> all = new List<Charactor2D>(GetAllPlayer());
         all.AddRange(NPCSpawner.m_pNpcList);
-        Dictionary<Charactor2D, float> inSight = CheckInSightEnemy(pOwner, all, radius, angle);
+        Dictionary<Charactor2D, float> inSight = CheckInSightEnemy(pOwner, all, radius, angle, pos);
         List<Charactor2D> ret = new List<Charactor2D>(inSight.Keys);
         ret.Sort((a, b) => inSight[a].CompareTo(inSight[b]));
         return ret;

@@ -143,6 +143,8 @@ namespace UnityEngine
             }
             s_InRun = false;
             foreach (var mb in Behaviours()) Send(mb, "OnApplicationQuit");
+            // On quit the player destroys every object, so OnDisable and OnDestroy run.
+            foreach (var root in s_Roots.ToArray()) DestroyNow(root);
             PlayerPrefs.Save();
         }
 

@@ -109,13 +109,22 @@ public class GameFlowTests : GameTestBase
         Player.Command("down bg");
         Until(() => Find("UI_SelectHero(Clone)") != null);
         Player.Step();
-        Player.Command("toggle hero2");
-        Find("hero1").GetComponent<Toggle>().isOn = false;
+        Player.Command("toggle hero3");
         Player.Command("click go");
         Player.Step();
         Assert.Null(Find("UI_SelectHero(Clone)"));
         Until(() => UIBattle.instance.m_MyRole != null);
-        Assert.Equal(2001, UIBattle.instance.m_MyRole.m_nTemplateId);
+        Assert.Equal(3001, UIBattle.instance.m_MyRole.m_nTemplateId);
+    }
+
+    [Fact]
+    public void QuitLeavesTheRoomAndClosesTheBattleConnection()
+    {
+        EnterArena("告辞");
+        var left = new System.Threading.ManualResetEventSlim();
+        m_server.OnLog = line => { if (line.Contains(" left room ")) left.Set(); };
+        Player.Run(new System.IO.StringReader("quit\n"));
+        Assert.True(left.Wait(3000));
     }
 
     [Fact]
