@@ -1,4 +1,5 @@
-// Stands in for the game's battle server (DESIGN section 7): console entry, runs until killed (Ctrl-C).
+// Stands in for the game's battle server: the console program that starts Server (Server.cs) with the options
+// below and runs until killed (Ctrl-C).
 using System;
 using System.Threading;
 

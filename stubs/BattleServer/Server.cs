@@ -1,4 +1,8 @@
-// Stands in for the game's battle server (DESIGN section 7): rooms, relays and monsters over the client's framing.
+// Stands in for the game's battle server, on 127.0.0.1. It answers ping (177), matches players into rooms of
+// Players (1515 -> 1516 role id, 1517 when full; 1518 or a lost socket leaves, 1151 to the rest), passes on the
+// chosen fish (1170), moves (1180, back to the sender too), hurts (1181) and the client's own relays (1160 to all,
+// 1162 to the others), and runs each room's round: its time (1520), then monsters that appear (1500), move (1502),
+// attack (1503), die from 1181 (1501) and come back, until the round is over.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,7 +40,6 @@ namespace BattleServer
             public bool m_bInRound;             // got 1520 and the monsters
             public bool m_bHasPos;
             public float m_fX, m_fY;
-            public int m_nHp, m_nScore;
             public readonly object m_pSendLock = new object();
         }
 
@@ -59,19 +62,11 @@ namespace BattleServer
         private readonly object m_pLock = new object();     // guards m_pClients, m_pRooms; taken before a room lock, never inside one
         private readonly List<Client> m_pClients = new List<Client>();
         private readonly List<Room> m_pRooms = new List<Room>();
-        private readonly Dictionary<int, int> m_pScores = new Dictionary<int, int>();
         private TcpListener m_pListener;
         private Thread m_pAcceptThread, m_pTickThread;
         private readonly ManualResetEvent m_pStopEvent = new ManualResetEvent(false);
         private volatile bool m_bRunning;
         private int m_nNextRoleId, m_nNextMonsterId = 100000, m_nNextRoomId;
-
-        public Server() { }
-
-        public Server(int nPort, int nPlayers = 1, float fRoundSeconds = 180f, int nMonsters = 5)
-        {
-            Port = nPort; Players = nPlayers; RoundSeconds = fRoundSeconds; Monsters = nMonsters;
-        }
 
         // Binds 127.0.0.1:Port and returns once listening.
         public void Start()
@@ -98,12 +93,6 @@ namespace BattleServer
             foreach (Client c in pAll) CloseSocket(c);
             m_pAcceptThread.Join(2000);
             m_pTickThread.Join(2000);
-        }
-
-        // Last exp a player reported with 1510 (its score), or -1.
-        public int GetScore(int nRoleId)
-        {
-            lock (m_pLock) return m_pScores.TryGetValue(nRoleId, out int n) ? n : -1;
         }
 
         void Log(string str)
@@ -207,9 +196,6 @@ namespace BattleServer
                     break;
                 case 1510:                                                      // role, x, y, hp, exp
                     SetPos(c, BitConverter.ToSingle(pBody, 4), BitConverter.ToSingle(pBody, 8));
-                    c.m_nHp = BitConverter.ToInt32(pBody, 12);
-                    c.m_nScore = BitConverter.ToInt32(pBody, 16);
-                    lock (m_pLock) m_pScores[c.m_nRoleId] = c.m_nScore;
                     break;
                 case 1181: Hurt(c, pBody); break;
                 case 1160:
@@ -218,14 +204,6 @@ namespace BattleServer
                     var msg = Deserialize<MsgSendToAllPlayer>(pBody);
                     if (nMsgId == 1160 && c.m_pRoom == null) Send(c, msg.nCommand, msg.extraMsg);
                     else SendRoom(c, msg.nCommand, msg.extraMsg, nMsgId == 1160);
-                    break;
-                }
-                case 1161:
-                {
-                    var msg = Deserialize<MsgSendToOnePlayer>(pBody);
-                    Client pTarget;
-                    lock (m_pLock) pTarget = m_pClients.Find(x => x.m_nRoleId == msg.nRoleID);
-                    if (pTarget != null) Send(pTarget, msg.nCommand, msg.extraMsg);
                     break;
                 }
             }

@@ -61,7 +61,8 @@ namespace DG.Tweening
         }
     }
 
-    public static class DOTween
+    // The running tweens, moved on each engine frame.
+    internal static class DOTween
     {
         static readonly List<Tweener> s_Tweens = new List<Tweener>();
         static bool s_Hooked;

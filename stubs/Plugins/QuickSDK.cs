@@ -14,15 +14,11 @@ namespace quicksdk
     public class UserInfo
     {
         public string uid;
-        public string userName;
-        public string token;
     }
 
     public class PayResult
     {
-        public string orderId;
         public string cpOrderId;
-        public string extraParam;
     }
 
     public class GameRoleInfo
@@ -76,7 +72,7 @@ namespace quicksdk
             {
                 uid = (uid * 31 + c) & 0x7fffffff;
             }
-            m_user = new UserInfo { uid = uid.ToString(), userName = account, token = Guid.NewGuid().ToString("N") };
+            m_user = new UserInfo { uid = uid.ToString() };
             m_listener.onLoginSuccess(m_user);
         }
 
@@ -89,7 +85,7 @@ namespace quicksdk
         public void pay(string cpOrderId, double amount)
         {
             Debug.Log("quicksdk pay " + cpOrderId + " " + amount + ": unpaid");
-            m_listener.onPayFailed(new PayResult { cpOrderId = cpOrderId, extraParam = "unpaid" });
+            m_listener.onPayFailed(new PayResult { cpOrderId = cpOrderId });
         }
 
         public void exit()

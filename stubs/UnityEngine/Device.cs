@@ -1,7 +1,7 @@
 // Stands in for the device (touch screen, joystick, screen): Input, and the commands the player
 // loop reads from standard input:
 //   click PATH | down PATH | up PATH   pointer click / down / up on the object at PATH (to the first
-//                                      object up its parents that handles it; click also fires Button.onClick)
+//                                      object up its parents that handles it, or to a Button on click)
 //   type PATH TEXT                     InputField.text = TEXT
 //   toggle PATH                        Toggle.isOn = true
 //   axis X Y                           what Input.GetAxis("Horizontal"/"Vertical") returns
@@ -72,7 +72,7 @@ namespace UnityEngine
         {
             var go = Target(path);
             if (go == null) return;
-            var data = new PointerEventData(EventSystem.current) { position = Camera.ToScreen(go.transform.position) };
+            var data = new PointerEventData(EventSystem.current);
             for (var t = go.transform; t != null; t = t.parent)
             {
                 var button = kind == "click" ? t.GetComponent<Button>() : null;
@@ -96,7 +96,6 @@ namespace UnityEngine
                         }
                         catch (Exception e) { Debug.LogException(e); }
                     }
-                    button?.onClick.Invoke();
                 }
                 finally { s_PointerOverUI = false; }
                 return;

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
@@ -43,7 +42,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         public override Bounds bounds
@@ -51,7 +49,7 @@ namespace UnityEngine
             get
             {
                 var s = transform.lossyScale;
-                return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)));
+                return new Bounds(transform.position, new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)));
             }
         }
     }
@@ -69,19 +67,18 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int AllLayers = -1;
         internal static HashSet<KeyValuePair<Collider, Collider>> s_Pairs = new HashSet<KeyValuePair<Collider, Collider>>();
 
         static List<Collider> Colliders()
         {
             var list = new List<Collider>();
             foreach (var go in Player.AllActive())
-                foreach (var c in go.m_Components) if (c is Collider col && col.enabled) { col.Cache(); list.Add(col); }
+                foreach (var c in go.m_Components) if (c is Collider col) { col.Cache(); list.Add(col); }
             return list;
         }
 
-        // Layer i is bit i of the mask, as in Unity.
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        // Layer i is bit i of the mask, as in Unity; by default all layers.
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
         {
             var hits = new List<Collider>();
             foreach (var c in Colliders())
@@ -108,7 +105,7 @@ namespace UnityEngine
                     Notify(pair, s_Pairs.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
                 }
             foreach (var pair in s_Pairs)
-                if (!now.Contains(pair) && pair.Key && pair.Value && pair.Key.enabled && pair.Value.enabled
+                if (!now.Contains(pair) && pair.Key && pair.Value
                     && pair.Key.gameObject.activeInHierarchy && pair.Value.gameObject.activeInHierarchy)
                     Notify(pair, "OnTriggerExit");
             s_Pairs = now;

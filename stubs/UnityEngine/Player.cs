@@ -46,7 +46,7 @@ namespace UnityEngine
         }
         public static string PrefsPath { get; set; } = Environment.GetEnvironmentVariable("EATGAME_PREFS")
             ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PlayerPrefs.txt");
-        public static int Seed { get => s_Seed; set { s_Seed = value; Random.InitState(value); } }
+        public static int Seed => s_Seed;
         public static int ErrorCount => s_ErrorCount;
 
         public static void RegisterScene(string name, Action build) => s_Scenes[name] = build;

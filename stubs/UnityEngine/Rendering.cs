@@ -62,7 +62,6 @@ namespace UnityEngine
 
     public static class GL
     {
-        public const int LINES = 1;
         public static void PushMatrix() { }
         public static void PopMatrix() { }
         public static void LoadOrtho() { }
@@ -76,7 +75,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         // The active, enabled Camera on an object named "Main Camera".
@@ -106,12 +104,6 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3((p.x - c.x) * PixelsPerUnit + Screen.width / 2f, (p.y - c.y) * PixelsPerUnit + Screen.height / 2f, p.z - c.z);
         }
-
-        internal static Vector2 ToScreen(Vector3 world)
-        {
-            var cam = main;
-            return cam != null ? (Vector2)cam.WorldToScreenPoint(world) : (Vector2)world;
-        }
     }
 
     // ---- animation ----
@@ -128,13 +120,8 @@ namespace UnityEngine
 
     public class AnimatorOverrideController : RuntimeAnimatorController
     {
-        readonly Dictionary<string, AnimationClip> m_Clips = new Dictionary<string, AnimationClip>();
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public AnimationClip this[string name]
-        {
-            get => m_Clips.TryGetValue(name, out var c) ? c : null;
-            set => m_Clips[name] = value;
-        }
+        public AnimationClip this[string name] { set { } }
     }
 
     public struct AnimatorStateInfo
@@ -150,20 +137,17 @@ namespace UnityEngine
         public AnimationClip clip => m_Clip;
     }
 
-    // Remembers the state played, its speed and float parameters; clips have no length.
+    // Remembers the state played and its speed; clips have no length.
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         string m_State;
         public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { m_State = stateName; }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) { m_State = stateName; }
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) { m_State = stateName; }
         public void Update(float deltaTime) { }
-        public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
+        public void SetFloat(string name, float value) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_Name = m_State };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
@@ -173,6 +157,6 @@ namespace UnityEngine
     // Named by MyLuaGenConfig's lists only.
     public struct Keyframe { }
     public class AnimationCurve { }
-    public enum RuntimePlatform { WindowsPlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { }
     public class WWW { }
 }

@@ -1,22 +1,8 @@
 // Stands in for Unity's UI (UnityEngine.UI), its events (UnityEngine.Events) and the event system
 // (UnityEngine.EventSystems). Pointer events come from the device stand-in (Device.cs).
-using System.Collections.Generic;
-
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-
-    public abstract class UnityEventBase { }
-
-    public class UnityEvent : UnityEventBase
-    {
-        readonly List<UnityAction> m_Calls = new List<UnityAction>();
-        public void AddListener(UnityAction call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
-        public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
-    }
-
 }
 
 namespace UnityEngine.EventSystems
@@ -28,7 +14,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
         // True only while the device stand-in delivers a pointer event to the UI; a tap is off the UI.
         public bool IsPointerOverGameObject() => Player.s_PointerOverUI;
-        public bool IsPointerOverGameObject(int pointerId) => Player.s_PointerOverUI;
 
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
@@ -42,7 +27,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -53,7 +37,6 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-    using UnityEngine.Events;
     using UnityEngine.EventSystems;
 
     public class Graphic : UIBehaviour
@@ -78,12 +61,8 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour { }
 
-    // Clicked by the device stand-in ("click PATH"), which invokes onClick.
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-    }
+    // The device stand-in's click stops at a Button.
+    public class Button : Selectable { }
 
     public class ToggleGroup : UIBehaviour { }
 

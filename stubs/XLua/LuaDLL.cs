@@ -24,7 +24,7 @@ namespace XLua.LuaDLL
     {
         const string DLL = "liblua5.4.so.0";
         public const int LUA_REGISTRYINDEX = -1001000;
-        public const int LUA_TNONE = -1, LUA_TNIL = 0, LUA_TBOOLEAN = 1, LUA_TLIGHTUSERDATA = 2, LUA_TNUMBER = 3,
+        public const int LUA_TNIL = 0, LUA_TBOOLEAN = 1, LUA_TLIGHTUSERDATA = 2, LUA_TNUMBER = 3,
             LUA_TSTRING = 4, LUA_TTABLE = 5, LUA_TFUNCTION = 6, LUA_TUSERDATA = 7;
         public const int LUA_MULTRET = -1;
 

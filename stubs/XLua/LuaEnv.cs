@@ -256,7 +256,7 @@ namespace XLua
         public override string ToString() { return "LuaFunction :" + m_Ref; }
     }
 
-    /// <summary>Target of the delegates made from Lua functions (any delegate type of up to 4 parameters).</summary>
+    /// <summary>Target of the delegates made from Lua functions (the shapes of the project's delegate types).</summary>
     class LuaDelegateBridge
     {
         internal readonly LuaFunction m_Func;
@@ -277,12 +277,7 @@ namespace XLua
         public void A0() { m_Func.Call(); }
         public void A1<T1>(T1 a) { m_Func.Call(a); }
         public void A2<T1, T2>(T1 a, T2 b) { m_Func.Call(a, b); }
-        public void A3<T1, T2, T3>(T1 a, T2 b, T3 c) { m_Func.Call(a, b, c); }
-        public void A4<T1, T2, T3, T4>(T1 a, T2 b, T3 c, T4 d) { m_Func.Call(a, b, c, d); }
-        public R F0<R>() { return (R)m_Func.CallRet(typeof(R)); }
         public R F1<T1, R>(T1 a) { return (R)m_Func.CallRet(typeof(R), a); }
         public R F2<T1, T2, R>(T1 a, T2 b) { return (R)m_Func.CallRet(typeof(R), a, b); }
-        public R F3<T1, T2, T3, R>(T1 a, T2 b, T3 c) { return (R)m_Func.CallRet(typeof(R), a, b, c); }
-        public R F4<T1, T2, T3, T4, R>(T1 a, T2 b, T3 c, T4 d) { return (R)m_Func.CallRet(typeof(R), a, b, c, d); }
     }
 }

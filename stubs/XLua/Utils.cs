@@ -27,9 +27,9 @@ namespace XLua
     public static class Utils
     {
         // stack during object registration: meta, methods, getters, setters
-        public const int OBJ_META_IDX = -4, METHOD_IDX = -3, GETTER_IDX = -2, SETTER_IDX = -1;
+        public const int METHOD_IDX = -3, GETTER_IDX = -2, SETTER_IDX = -1;
         // stack during class registration: class table, static getters, static setters
-        public const int CLS_IDX = -3, CLS_GETTER_IDX = -2, CLS_SETTER_IDX = -1;
+        public const int CLS_IDX = -3, CLS_GETTER_IDX = -2;
 
         public static void BeginObjectRegister(Type type, IntPtr L, ObjectTranslator translator, int meta_count,
             int method_count, int getter_count, int setter_count, int type_id = -1)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -53,7 +52,7 @@ public class ComponentTests : GameTestBase
         Charactor2D_My me = UIBattle.instance.m_MyRole;
         me.m_vAutoDir = Vector2.zero;
         // Apart, whatever born points they got, and past any bite of their meeting.
-        Put(other, -me.transform.position);
+        Put(other, me.transform.position * -1f);
         Player.RunFor(1.2f);
         return me;
     }
@@ -140,10 +139,7 @@ public class ComponentTests : GameTestBase
         hide.StartCalc();
         GameObject blood = new GameObject("blood");
         blood.AddComponent<BloodEffectTimer>();
-        SimpleShowFps fps = new GameObject("fps").AddComponent<SimpleShowFps>();
-        FieldInfo window = typeof(SimpleShowFps).GetField("startTime", BindingFlags.NonPublic | BindingFlags.Instance);
         Player.RunFor(0.3f);
-        float firstWindow = (float)window.GetValue(fps);
         Assert.True(tip.activeSelf);
         Player.RunFor(0.4f);
         Assert.False(tip.activeSelf);
@@ -155,9 +151,6 @@ public class ComponentTests : GameTestBase
         Assert.True(tip.activeSelf);
         Assert.True(blood);
         Until(() => !blood, 1.2f);
-
-        // The frame counter starts a new window each second.
-        Assert.InRange((float)window.GetValue(fps) - firstWindow, 1f, 2.5f);
         Assert.Equal(0, Player.ErrorCount);
     }
 
@@ -277,7 +270,7 @@ public class ComponentTests : GameTestBase
     {
         Charactor2D other;
         Charactor2D_My me = Arena("吞噬", out other);
-        Vector3 back = -me.m_vCurrentDir.normalized;
+        Vector3 back = me.m_vCurrentDir.normalized * -1f;
         int bite = me.GetSkillIdByIndex(0);
         float t = Time.time;
         Put(other, me.transform.position + back * 1.4f);

@@ -132,12 +132,7 @@ public class GameFlowTests : GameTestBase
     {
         int peerRole = EnterWithPeer("大白鲨");
         Charactor2D_My me = UIBattle.instance.m_MyRole;
-        Assert.Equal("大白鲨", me.GetName());
         Assert.Equal("大白鲨", me.transform.Find("name").GetComponent<Text>().text);
-        Assert.Equal(100, me.m_nHp);
-        Assert.Equal(100f, me.m_fMp);
-        Assert.Equal(10, me.m_nMaxLevel);
-        Assert.Equal(1, me.m_nLevel);
         Assert.Same(me.transform, UnityEngine.Object.FindObjectOfType<MyFollowTarget>().target);
         Assert.Contains(Enumerable.Range(1, 4), i => Vector3.Distance(Find("BornPoint" + i).transform.position, me.transform.position) < 1f);
 

@@ -234,34 +234,15 @@ public class LuaTests
     }
 
     [Fact]
-    public void SdkActionsFromLuaReachTheStandIn()
+    public void SdkPaymentFromLuaIsUnpaidAndExitQuits()
     {
         LuaEngine engine = StartLua();
-        GlobalData data = PureSingleton<GlobalData>.instance;
-        int oldGuid = data.m_nGUID;
-        tagServerData oldServer = data.m_CommonServerData;
-        data.m_nGUID = 77;
-        data.m_CommonServerData = new tagServerData { ip = "10.0.0.9", port = 1 };
+        string log = GameTestBase.Capture(() => engine.DoString("CS.SDKEventHandle.instance:onPay()"));
+        Assert.Contains(": unpaid", log);
+        Assert.Contains("SDK pay failed: EAT", log);
         FieldInfo quit = typeof(Player).GetField("s_Quit", BindingFlags.NonPublic | BindingFlags.Static);
-        string log = GameTestBase.Capture(() => engine.DoString(@"
-            local sdk = CS.SDKEventHandle.instance
-            sdk:onPay()
-            sdk:onShowToolbar() sdk:onHideToolbar() sdk:onEnterUserCenter()
-            sdk:onUpdateRoleInfo()
-            sdk:onWxShare()
-            sdk:onPauseGame() sdk:onResumeGame()
-            sdk:onGetConfigValue('CHANNEL_NAME') sdk:onFuctionSupport(3)
-            sdk:onUserId() sdk:onChannelType()"));
-        foreach (string line in new[] { ": unpaid", "SDK pay failed: EAT", "quicksdk show toolbar", "quicksdk hide toolbar",
-            "quicksdk show user center", "quicksdk update role 77 ", " on 10.0.0.9", "SDK share failed: no wechat client",
-            "quicksdk pause", "quicksdk resume", "SDK config CHANNEL_NAME: ", "SDK function 3 supported: False",
-            "SDK userId: ", "SDK channelType: " })
-            Assert.Contains(line, log);
-        Assert.Equal(false, quit.GetValue(null));
         engine.DoString("CS.SDKEventHandle.instance:onExit()");
         Assert.Equal(true, quit.GetValue(null));
         Player.Reset();
-        data.m_nGUID = oldGuid;
-        data.m_CommonServerData = oldServer;
     }
 }

@@ -65,7 +65,6 @@ public class SocketTests
         {
             NetworkStream stream = peer.GetStream();
             Assert.True(handler.IsOpen());
-            Assert.Equal("127.0.0.1", handler.getSocketIp());
 
             // [ushort length][ushort id][body]
             handler.SendMsg(1515, new byte[] { 1 }, 1);

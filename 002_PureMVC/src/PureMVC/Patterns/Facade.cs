@@ -42,21 +42,6 @@ namespace PureMVC.Patterns
             m_controller.RegisterCommand(notificationName, commandType);
         }
 
-        public void RemoveCommand(string notificationName)
-        {
-            m_controller.RemoveCommand(notificationName);
-        }
-
-        public void RegisterProxy(IProxy proxy)
-        {
-            m_model.RegisterProxy(proxy);
-        }
-
-        public IProxy RetrieveProxy(string proxyName)
-        {
-            return m_model.RetrieveProxy(proxyName);
-        }
-
         public IProxy RemoveProxy(string proxyName)
         {
             return m_model.RemoveProxy(proxyName);
