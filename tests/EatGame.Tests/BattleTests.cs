@@ -83,10 +83,10 @@ public class BattleTests : GameTestBase
         Assert.Equal(70f, Me.m_fMp, 0);
         Assert.Equal(238, Me.m_nHp);
         Assert.Single(Me.GetComponents<Buff_2>());
-        m_peer.WaitFor(1190, body => ProtobufHelper.DeSerialize<EatGameMsg.MsgAddBuff>(body) is var added && added.nRoleID == Me.m_nRoleId && added.nBuffId == 2);
         Player.Step();
         Assert.False(Me.m_bCanUseSkill);
         Assert.Equal("不允许使用技能", Me.CheckCanUseSkill(21001));
+        m_peer.WaitFor(1190, body => ProtobufHelper.DeSerialize<EatGameMsg.MsgAddBuff>(body) is var added && added.nRoleID == Me.m_nRoleId && added.nBuffId == 2);
         Player.RunFor(1.5f);
         Assert.Empty(Me.GetComponents<Buff_2>());
         Assert.True(Me.m_bCanUseSkill);
