@@ -207,14 +207,15 @@ public class AsyncSocketClient
 
 	public void Close()
 	{
-		if (m_Socket != null)
+		// The shutdown ends the pending receive, whose callback closes too: the socket is taken once.
+		Socket pSocket = System.Threading.Interlocked.Exchange(ref m_Socket, null);
+		if (pSocket != null)
 		{
-			if (m_Socket.Connected)
+			if (pSocket.Connected)
 			{
-				m_Socket.Shutdown(SocketShutdown.Both);
-				m_Socket.Close();
+				pSocket.Shutdown(SocketShutdown.Both);
+				pSocket.Close();
 			}
-			m_Socket = null;
 		}
 		this.packetList.Clear();
 		this.sendList.Clear();
