@@ -198,29 +198,29 @@ public class SocketBlockClient
         m_RecvList.Clear();
         m_SendList.Clear();
 
-		// A worker closing on its own error ends by returning; aborting itself crashed Mono when
-		// the owner aborted it at the same time.
-		if (m_Threadsend != null && m_Threadsend != Thread.CurrentThread)
+		// Each worker is taken by one Close only, and a worker closing on its own error ends by
+		// returning: aborting a thread twice at once, or itself, crashed Mono.
+		Thread pThreadsend = Interlocked.Exchange(ref m_Threadsend, null);
+		if (pThreadsend != null && pThreadsend != Thread.CurrentThread)
 		{
 			try
 			{
-				m_Threadsend.Abort();
-				m_Threadsend.Join();
-	            m_Threadsend = null;
+				pThreadsend.Abort();
+				pThreadsend.Join();
             }
             catch (Exception)
             {
             }
         }
-		if (m_Threadrecv != null && m_Threadrecv != Thread.CurrentThread)
+		Thread pThreadrecv = Interlocked.Exchange(ref m_Threadrecv, null);
+		if (pThreadrecv != null && pThreadrecv != Thread.CurrentThread)
 		{
 			try
 			{
 				// The closed socket ends the receive thread; aborting it inside a socket call crashed Mono.
-				if (!m_Threadrecv.Join(500))
-					m_Threadrecv.Abort();
-				m_Threadrecv.Join();
-				m_Threadrecv = null;
+				if (!pThreadrecv.Join(500))
+					pThreadrecv.Abort();
+				pThreadrecv.Join();
 			}
 			catch (Exception)
 			{

@@ -198,19 +198,20 @@ public class UDPSocket
         }
         m_RecvList.Clear();
         m_SendList.Clear();
+        // Each worker is taken by one Close only (aborting a thread twice at once crashed Mono), and
         // Join after Abort so the thread has ended before its reference is dropped.
-        if (m_SendThread != null && m_SendThread != Thread.CurrentThread)
+        Thread sendThread = Interlocked.Exchange(ref m_SendThread, null);
+        if (sendThread != null && sendThread != Thread.CurrentThread)
         {
-            m_SendThread.Abort();
-            m_SendThread.Join();
-            m_SendThread = null;
+            sendThread.Abort();
+            sendThread.Join();
         }
-        if (m_RecvThread != null && m_RecvThread != Thread.CurrentThread)
+        Thread recvThread = Interlocked.Exchange(ref m_RecvThread, null);
+        if (recvThread != null && recvThread != Thread.CurrentThread)
         {
-            if (!m_RecvThread.Join(500))
-                m_RecvThread.Abort();
-            m_RecvThread.Join();
-            m_RecvThread = null;
+            if (!recvThread.Join(500))
+                recvThread.Abort();
+            recvThread.Join();
         }
     }
 

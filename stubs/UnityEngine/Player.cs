@@ -35,18 +35,12 @@ namespace UnityEngine
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         internal static float Now => (float)s_Clock.Elapsed.TotalSeconds;
 
-        static string s_ResourcesPath = Environment.GetEnvironmentVariable("EATGAME_RESOURCES")
+        // Settings from the environment (see the README).
+        internal static readonly string ResourcesPath = Environment.GetEnvironmentVariable("EATGAME_RESOURCES")
             ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-        static int s_Seed = int.TryParse(Environment.GetEnvironmentVariable("EATGAME_SEED"), out var seed) ? seed : Environment.TickCount;
-
-        public static string ResourcesPath
-        {
-            get => s_ResourcesPath;
-            set { s_ResourcesPath = value; Resources.Clear(); LayerMask.s_Names = null; }
-        }
-        public static string PrefsPath { get; set; } = Environment.GetEnvironmentVariable("EATGAME_PREFS")
+        internal static readonly string PrefsPath = Environment.GetEnvironmentVariable("EATGAME_PREFS")
             ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PlayerPrefs.txt");
-        public static int Seed => s_Seed;
+        internal static readonly int Seed = int.TryParse(Environment.GetEnvironmentVariable("EATGAME_SEED"), out var seed) ? seed : Environment.TickCount;
         public static int ErrorCount => s_ErrorCount;
 
         public static void RegisterScene(string name, Action build) => s_Scenes[name] = build;

@@ -56,6 +56,8 @@ public class BattleTests : GameTestBase
     public void SkillButtonsFollowCooldownMpSpRulesAndSendStatesAndBuffs()
     {
         int peerRole = EnterWithPeer("技能");
+        // In a corner: touching another fish would end the sprint at once.
+        Me.transform.position = new Vector3(-19, 15, 0);
         Player.Command("axis 0 0");
         Player.Command("tap");
         Player.RunFor(0.3f);
