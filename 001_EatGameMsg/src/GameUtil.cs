@@ -38,7 +38,9 @@ public class GameUtil
                 return c;
             }
         }
-        return null;
+        // 服务器的怪物 answer to their ids too (a 1181 names them as attacker or target)
+        MonsterMgr pMgr = MonsterMgr.instance;
+        return pMgr ? pMgr.FindNpc(nRoleId) : null;
     }
 
     public static void ClearAllPlayers()

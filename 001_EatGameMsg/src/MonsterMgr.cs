@@ -44,6 +44,12 @@ public class MonsterMgr : MySingleton<MonsterMgr>
         }
     }
 
+    public Charactor2D FindNpc(int nId)
+    {
+        Monster pMonster;
+        return m_pMonsters.TryGetValue(nId, out pMonster) && pMonster ? pMonster.m_pOwner : null;
+    }
+
     public void OnMonsterMove(int nId, Vector3 pos)
     {
         Monster pMonster;

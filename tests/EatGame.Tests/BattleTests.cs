@@ -199,6 +199,27 @@ public class BattleTests : GameTestBase
     }
 
     [Fact]
+    public void MonsterKillRelayedByTheOtherPlayerNamesTheMonster()
+    {
+        m_server.Monsters = 1;
+        m_server.MonsterInterval = 60f;
+        int peerRole = EnterWithPeer("鱼饵");
+        Transform monsters = Find("NPC_Mgr").transform;
+        Until(() => monsters.childCount == 1);
+        Charactor2D monster = monsters.GetChild(0).GetComponent<Charactor2D>();
+        Until(() => !Me.m_bUnbeatable);
+        string log = Capture(() =>
+        {
+            m_peer.Send(1181, Hurt(monster.m_nRoleId, Me.m_nRoleId, 99999));
+            Until(() => Find("UI_Dietips(Clone)") != null, 4f);
+            Player.Step();
+        });
+        Assert.Equal("你被 <color=#FDFF74FF>" + monster.GetName() + "</color> 吃掉了", Text("tipsText"));
+        Assert.Equal(1, UIBattle.instance.m_nKillNum[monster]);
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
     public void DeadFishIsRebornByItself()
     {
         int peerRole = EnterWithPeer("不死鸟");
