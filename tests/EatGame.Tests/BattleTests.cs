@@ -237,6 +237,10 @@ public class BattleTests : GameTestBase
     {
         m_server.RoundSeconds = 4f;
         int peerRole = EnterWithPeer("冠军");
+        // Still, in a corner: an item or fish it meets would change the score while it is read.
+        Me.transform.position = new Vector3(-19, 15, 0);
+        Player.Command("axis 0 0");
+        Player.Command("tap");
         Me.AddHp(300, Me);
         Me.AddExp(300);
         Player.RunFor(2.2f);

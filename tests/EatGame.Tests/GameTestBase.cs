@@ -34,11 +34,11 @@ public abstract class GameTestBase : IDisposable
         m_server.Stop();
     }
 
-    internal static void Until(Func<bool> done, float seconds = 10f)
+    internal static void Until(Func<bool> done, float seconds = 10f, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
     {
         for (float t = 0; !done(); t += 0.1f)
         {
-            Assert.True(t < seconds, "timed out");
+            Assert.True(t < seconds, "timed out " + line);
             Player.RunFor(0.1f);
         }
     }
