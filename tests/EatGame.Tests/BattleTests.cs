@@ -174,6 +174,8 @@ public class BattleTests : GameTestBase
     [Fact]
     public void DeathTipNamesKillerAndRevivesOrGoesHome()
     {
+        m_server.Monsters = 1;
+        m_server.MonsterInterval = 60f;
         int peerRole = EnterWithPeer("倒霉蛋");
         // Not while the shield of a hurt from a computer fish is up.
         Until(() => !Me.m_bUnbeatable);
@@ -188,25 +190,9 @@ public class BattleTests : GameTestBase
         Assert.False(Me.IsDead());
         Assert.Equal(10, Me.m_nLevel);
 
-        // Home: a new battle starts from the choice of role.
-        Until(() => !Me.m_bUnbeatable);
-        m_peer.Send(1181, Hurt(peerRole, Me.m_nRoleId, 99999));
-        Until(() => Find("UI_Dietips(Clone)") != null, 4f);
-        Player.Step();
-        Player.Command("click home/bg");
-        Until(() => Find("Input_Name") != null);
-        Assert.Empty(GameUtil.m_CharList);
-    }
-
-    [Fact]
-    public void MonsterKillRelayedByTheOtherPlayerNamesTheMonster()
-    {
-        m_server.Monsters = 1;
-        m_server.MonsterInterval = 60f;
-        int peerRole = EnterWithPeer("鱼饵");
-        Transform monsters = Find("NPC_Mgr").transform;
-        Until(() => monsters.childCount == 1);
-        Charactor2D monster = monsters.GetChild(0).GetComponent<Charactor2D>();
+        // A monster's kill relayed by the other player: counted and named. Home: a new battle starts
+        // from the choice of role.
+        Charactor2D monster = Find("NPC_Mgr").GetComponentInChildren<Charactor2D>();
         Until(() => !Me.m_bUnbeatable);
         string log = Capture(() =>
         {
@@ -217,6 +203,9 @@ public class BattleTests : GameTestBase
         Assert.Equal("你被 <color=#FDFF74FF>" + monster.GetName() + "</color> 吃掉了", Text("tipsText"));
         Assert.Equal(1, UIBattle.instance.m_nKillNum[monster]);
         Assert.DoesNotContain("Exception", log);
+        Player.Command("click home/bg");
+        Until(() => Find("Input_Name") != null);
+        Assert.Empty(GameUtil.m_CharList);
     }
 
     [Fact]
