@@ -107,8 +107,8 @@ public class AI_NPC2 : MonoBehaviour {
 			// OverlapSphere returns.
 			if (psc && psc != m_pOwner) {
 				m_pTarget = psc;
-				// This is a single delayed call after TARGET_IN_SIGHT_TIME, not a repeating one.
-				Invoke ("CloseToTarget", TARGET_IN_SIGHT_TIME);
+				// Repeats every TARGET_IN_SIGHT_TIME until CloseToTarget or a skill cancels it.
+				InvokeRepeating ("CloseToTarget", TARGET_IN_SIGHT_TIME, TARGET_IN_SIGHT_TIME);
 				// The lock timer starts when the target is acquired; after LOCK_KEEP_TIME (8 s by
 				// default) the target is dropped.
 				m_fLastSkillTime = Time.time;

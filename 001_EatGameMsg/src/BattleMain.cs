@@ -67,6 +67,9 @@ public class BattleMain : MySingleton<BattleMain>
 
 	// 将游戏置为暂停或恢复状态 
 	void OnApplicationPause(bool pauseStatus) {
+		if (!pauseStatus) {
+			return;
+		}
 		GameUtil.OnPlayerEvent("8");
         //记录锁屏时间
 		m_nLastLockTime = GameUtil.GetTimeStamp();
@@ -78,6 +81,10 @@ public class BattleMain : MySingleton<BattleMain>
 		//超过10秒无反应 直接结束
 		if (hasFocus && m_nLastLockTime!=0 && GameUtil.GetTimeStamp()-m_nLastLockTime >= 10) {
 			GameUtil.OnDisconnect ();
+		}
+		// 回来后清掉锁屏时间
+		if (hasFocus) {
+			m_nLastLockTime = 0;
 		}
 	}
 
@@ -129,7 +136,7 @@ public class BattleMain : MySingleton<BattleMain>
 		Vector3 center = m_MyRole.m_pAttackBox.transform.position + realOffset;
 		float radius = m_MyRole.m_pAttackBox.radius * scale + (float)(double)GameUtil.m_pGeneralCfg["SphereExtent"];
 
-        Collider[] cis = Physics.OverlapSphere(center, radius, LayerMask.NameToLayer("Enemy"));
+        Collider[] cis = Physics.OverlapSphere(center, radius, 1 << LayerMask.NameToLayer("Default"));
         int layer = LayerMask.NameToLayer("Default");
         foreach (Collider ci in cis)
         {

@@ -13,7 +13,7 @@ internal class BattleUtil
         {
             return;
         }
-        int num = nDamage * (int)(double)Attacker.m_pRoleCfg["damage"];
+        int num = (int)((float)(double)Attacker.m_pRoleCfg["damage"] * nDamage);
         num = (int)((float)num * Attacker.m_fSkillRatio);
         num = Mathf.Clamp(num, 0, Defener.m_nHp);
         // The attacker's heal and exp gain use the separate damageexperience factor with the same

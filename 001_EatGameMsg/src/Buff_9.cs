@@ -18,9 +18,8 @@ public class Buff_9 : Buff
         base.Start();
         this.m_fLvModifyRatio = (float) (double) this.m_pBuffCfg["param1"];
         int roleExperience = (int) this.m_Owner.m_pRoleCfg["experience"];
-        // Compound assignment multiplies the cap by the already scaled cap; with cap 10 and ratio
-        // 0.5 the result is 10 * 15 = 150.
-        this.m_Owner.m_nMaxLevel *= (int) (this.m_Owner.m_nMaxLevel * (this.m_fLvModifyRatio + 1f));
+        // The cap is scaled like the level; with cap 10 and ratio 0.5 the result is 15.
+        this.m_Owner.m_nMaxLevel = (int) (this.m_Owner.m_nMaxLevel * (this.m_fLvModifyRatio + 1f));
         int boostedLevel = (int) (this.m_Owner.m_nLevel * (this.m_fLvModifyRatio + 1f));
         // Boosted level is clamped to 1..max level so the level table lookup stays in range; level
         // 4 with ratio 0.5 gives 6.

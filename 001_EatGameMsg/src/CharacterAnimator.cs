@@ -20,6 +20,13 @@ public class CharacterAnimator
     {
         animator = pAnimator;
         parent = pParent;
+        if (animator && animator.runtimeAnimatorController)
+        {
+            foreach (AnimationClip clip in animator.runtimeAnimatorController.animationClips)
+            {
+                clipNameList.Add(clip.name);
+            }
+        }
 
 		currentAnimationName = string.Empty;
 		nextAnimationName = string.Empty;
@@ -268,9 +275,9 @@ public class CharacterAnimator
             nextAnimationName = clipName;
             animator.CrossFadeInFixedTime(clipName, transitionTime);
 
-            // CrossFade has not switched states yet, so this length is usually the previous
-            // state's.
-            AnimatorStateInfo info = GetCurrAnimatorState();
+            // Update(0) starts the cross-fade; while it blends, the new animation is the next state.
+            animator.Update(0.0f);
+            AnimatorStateInfo info = animator.IsInTransition(0) ? animator.GetNextAnimatorStateInfo(0) : GetCurrAnimatorState();
 			float duration = info.length;
 			return duration;
 

@@ -421,7 +421,7 @@ public class Charactor2D : LifeObj
         }
         else
         {
-            Quaternion pre = this.m_pModelHolder.transform.localRotation;
+            Quaternion pre = this.m_pModelHolder.transform.rotation;
             m_pModelHolder.rotation = Quaternion.Lerp(pre, m_TargetRotation, Time.deltaTime * 10.0f);
         }
     }

@@ -39,14 +39,13 @@ public class Charactor2D_My : Charactor2D
     }
 
     /// <summary>
-    /// Once one spawner is found farther than 10 units, the flag stays false, so that spawner and
-    /// every one after it in list order is hidden, whatever its own distance.
+    /// Each spawner is shown within 10 units of the player and hidden farther away.
     /// </summary>
     private void CheckGridVisiable()
     {
-        bool flag = true;
         foreach (GameObject current in this.m_GridObjList)
         {
+            bool flag = true;
             float num = Vector3.Distance(base.transform.position, current.transform.position);
             if (num > 10f)
             {

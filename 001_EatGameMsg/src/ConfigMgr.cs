@@ -79,13 +79,12 @@ public class ConfigMgr
     }
 
     /// <summary>
-    /// Returns the text unparsed. If the resource is missing, LoadRes yields null and reading text
-    /// throws before the log line is reached.
+    /// Returns the text unparsed; a missing resource is logged and gives null.
     /// </summary>
     public string LoadRawConfig(string strPath)
     {
         TextAsset textAsset = (TextAsset)AssetMgr.instance.LoadRes(strPath, typeof(TextAsset));
-        string str = textAsset.text;
+        string str = textAsset ? textAsset.text : null;
 
         if (str == null)
         {
@@ -101,7 +100,7 @@ public class ConfigMgr
     public JsonData LoadConfig(string strPath)
     {
         TextAsset textAsset = (TextAsset)AssetMgr.instance.LoadRes(strPath, typeof(TextAsset));
-        string str = textAsset.text;
+        string str = textAsset ? textAsset.text : null;
 
         if (str == null)
         {

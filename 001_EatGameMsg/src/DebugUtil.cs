@@ -4,6 +4,9 @@ using UnityEngine;
 
 internal class DebugUtil
 {
+    // Shared by the calls that pass no material.
+    private static Material m_pGLMat;
+
     /// <summary>
     /// Draws segments between neighbouring points; the shape is not closed, so circles leave a gap
     /// from 355° back to 0°.
@@ -12,9 +15,13 @@ internal class DebugUtil
     {
         if (!mat)
         {
-            // With no material passed in, a new Material is made on every call.
-            Shader shader = AssetMgr.instance.LoadRes("Shader/forGL", typeof(Shader)) as Shader;
-            mat = new Material(shader);
+            // With no material passed in, one Material is made once and kept.
+            if (!m_pGLMat)
+            {
+                Shader shader = AssetMgr.instance.LoadRes("Shader/forGL", typeof(Shader)) as Shader;
+                m_pGLMat = new Material(shader);
+            }
+            mat = m_pGLMat;
         }
         GL.PushMatrix();
         mat.SetPass(0);
@@ -72,8 +79,12 @@ internal class DebugUtil
     {
         if (!mat)
         {
-            Shader shader = AssetMgr.instance.LoadRes("Shader/forGL", typeof(Shader)) as Shader;
-            mat = new Material(shader);
+            if (!m_pGLMat)
+            {
+                Shader shader = AssetMgr.instance.LoadRes("Shader/forGL", typeof(Shader)) as Shader;
+                m_pGLMat = new Material(shader);
+            }
+            mat = m_pGLMat;
         }
         GL.PushMatrix();
         mat.SetPass(0);

@@ -23,5 +23,10 @@ public class DelayActive : MonoBehaviour
     public void StartCalc()
     {
         this.m_fStartTime = Time.time;
+        // An inactive object gets no Update, so the check is invoked until it fires.
+        if (!base.gameObject.activeInHierarchy)
+        {
+            base.InvokeRepeating("Update", this.m_fDelayTime, 0.1f);
+        }
     }
 }

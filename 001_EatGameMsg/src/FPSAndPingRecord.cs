@@ -61,7 +61,7 @@ public class FPSAndPingRecord : MySingleton<BattleMain>
 
     /// <summary>
     /// Static so callers need no instance. OnPing reads it every frame, so one value is counted
-    /// again each frame until replaced.
+    /// again each frame until replaced; 0 means no value yet and is not counted.
     /// </summary>
     public static void SetPing(float lastTime)
     {
@@ -70,6 +70,10 @@ public class FPSAndPingRecord : MySingleton<BattleMain>
 
     public void OnPing()
     {
+        if (m_pEveryPing == 0)
+        {
+            return;
+        }
         m_pPingIndex++;
 
         float lastTime = m_pEveryPing;

@@ -36,9 +36,8 @@ public class LocalDataMgr : PureSingleton<LocalDataMgr>
 
     public string GetString(string key, string defaultStr)
     {
-        // The default is Base64-decoded as well, so a plain default that is not valid Base64 comes
-        // back empty.
-        string s1 = PlayerPrefs.GetString(key, defaultStr);
+        // The default is encoded like stored data, so it comes back as given.
+        string s1 = PlayerPrefs.GetString(key, Base64.Encode(defaultStr));
         string s2 = Base64.Decode(s1);
         return s2;
     }

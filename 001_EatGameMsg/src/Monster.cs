@@ -216,5 +216,11 @@ class Monster : MonoBehaviour
         {
             m_pOwner.m_AttackTargetList.Remove(psc);
         }
+
+        //没有目标了 重置碰撞检测时间
+        if (m_pOwner.m_AttackTargetList.Count == 0)
+        {
+            m_fCollisionStartTime = 0;
+        }
     }
 }

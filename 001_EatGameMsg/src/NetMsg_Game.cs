@@ -209,7 +209,7 @@ public class NetMsg_Game
     private static float m_fLastSendPlayerInfoTime = 0f;
     public static void SendPlayerInfo(Charactor2D pRole, bool bMoveNow=false)
     {
-        if (Time.time - m_fLastSendPlayerInfoTime < 0.033333335f)
+        if (!bMoveNow && Time.time - m_fLastSendPlayerInfoTime < 0.033333335f)
         {
             return;
         }
@@ -474,6 +474,14 @@ public class NetMsg_Game
 
         if (pRole != null && pRole.m_nTemplateId == nTemplateId)
             return;
+
+        // A role that picks another fish leaves its old one, as on 1151.
+        if (pRole != null)
+        {
+            MiniMap.instance.ClearPlayer(pRole);
+            GameUtil.m_CharList.Remove(pRole);
+            Object.Destroy(pRole.gameObject);
+        }
         
         JsonData baseInfo = GameUtil.m_pHeroCfg[nTemplateId.ToString()];
         bool bMy = false;

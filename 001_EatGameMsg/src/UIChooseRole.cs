@@ -27,6 +27,7 @@ public class UIChooseRole : MySingleton<UIChooseRole>
 
     private GameObject m_pUIAbout;
     private bool m_bHasMatchComplete;
+    private UIEventListener.VoidHandle m_OnGoDown;
 
     /// <summary>
     /// Returns -1 when the named toggle is off; a non-numeric "id" label throws from Int32.Parse.
@@ -59,14 +60,12 @@ public class UIChooseRole : MySingleton<UIChooseRole>
         }
         else
         {
-            // Random.Range(0f, 1f) can return exactly 1, which makes the index equal Count and
-            // reads past the end of the name table.
-            int p1 = (int)Mathf.Floor((UnityEngine.Random.Range(0f, 1f)) * GameUtil.m_pMonster_NameCfg.Count);
+            int p1 = UnityEngine.Random.Range(0, GameUtil.m_pMonster_NameCfg.Count);
             String str1 = (string)GameUtil.m_pMonster_NameCfg[p1]["liftname"];
 
             // The left and right halves are drawn independently, so a nickname can pair halves
             // from different rows.
-            int p2 = (int)Mathf.Floor((UnityEngine.Random.Range(0f, 1f)) * GameUtil.m_pMonster_NameCfg.Count);
+            int p2 = UnityEngine.Random.Range(0, GameUtil.m_pMonster_NameCfg.Count);
             String str2 = (string)GameUtil.m_pMonster_NameCfg[p2]["rightname"];
 
             m_PlayerName.text = str1 + str2;
@@ -102,8 +101,8 @@ public class UIChooseRole : MySingleton<UIChooseRole>
             m_pUIAbout.AddComponent<UIAbout>();
         };
         // The handler clears itself after the first press so repeated taps cannot queue several
-        // start callbacks while the 0.2 s tween runs.
-        UIEventListener.Get(transform.Find("gamestar/go/bg").gameObject).onDown = delegate (GameObject go, PointerEventData data)
+        // start callbacks while the 0.2 s tween runs; a blocked name or the server's answer puts it back.
+        m_OnGoDown = delegate (GameObject go, PointerEventData data)
         {
             GameUtil.DOTweenScale(go, new Vector3(0.85f, 0.85f, 0.85f), 0.2f);
             GameUtil.OnPlayerEvent("4");
@@ -113,6 +112,7 @@ public class UIChooseRole : MySingleton<UIChooseRole>
             Invoke("GameStartCallBack", 0.2f);
             UIEventListener.Get(transform.Find("gamestar/go/bg").gameObject).onDown = null;
         };
+        UIEventListener.Get(transform.Find("gamestar/go/bg").gameObject).onDown = m_OnGoDown;
     }
 
     /// <summary>
@@ -133,14 +133,14 @@ public class UIChooseRole : MySingleton<UIChooseRole>
 
     void GameStartCallBack()
     {
-        // On a blocked name the method returns before the listener is cleared again, and since the
-        // press handler already removed itself, the button stays dead until the panel is rebuilt.
+        // On a blocked name the press handler comes back so another name can be tried.
         if (!JudgInvailName())
         {
             if (m_pInvailNameTips && !m_pInvailNameTips.activeInHierarchy)
             {
                 m_pInvailNameTips.SetActive(true);
             }
+            UIEventListener.Get(transform.Find("gamestar/go/bg").gameObject).onDown = m_OnGoDown;
             return;
         }
         if (m_pInvailNameTips.activeInHierarchy)
@@ -231,6 +231,7 @@ public class UIChooseRole : MySingleton<UIChooseRole>
 
         //手动解除按钮按下动画
         m_pBtnMatch.enabled = true;
+        UIEventListener.Get(transform.Find("gamestar/go/bg").gameObject).onDown = m_OnGoDown;
 
         //开始等待匹配时间
         m_fMatchStartTime = Time.time;

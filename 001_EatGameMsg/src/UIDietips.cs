@@ -12,8 +12,7 @@ public class UIDietips : MonoBehaviour
 {
     private Text m_pEnemyPlayer;
     /// <summary>
-    /// Static so the killer's name can be stored before the prompt exists; it is never cleared, so
-    /// a later death without a name reuses the old one.
+    /// Static so the killer's name can be stored before the prompt exists; a prompt uses it once.
     /// </summary>
     private static string m_pEnemyName;
 
@@ -29,10 +28,8 @@ public class UIDietips : MonoBehaviour
 	    m_pEnemyPlayer.text = string.Empty;
         if (m_pEnemyName !=null)
 	    {
-	        // Wraps the stored static in colour tags in place, so each new prompt adds another
-	        // layer around the same name.
-	        m_pEnemyName = "<color=#FDFF74FF>" + m_pEnemyName + "</color>";
-            m_pEnemyPlayer.text = "你被 " + m_pEnemyName + " 吃掉了";
+            m_pEnemyPlayer.text = "你被 <color=#FDFF74FF>" + m_pEnemyName + "</color> 吃掉了";
+	        m_pEnemyName = null;
 	    }
         
 

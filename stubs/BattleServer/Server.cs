@@ -186,7 +186,10 @@ namespace BattleServer
             switch (nMsgId)
             {
                 case 177: Send(c, 177, pBody); break;                            // ping
-                case 1515: if (pBody.Length > 0 && pBody[0] != 0) Match(c); else LeaveRoom(c); break;
+                case 1515:                                                      // match, or cancel: answered 1516 either way
+                    if (pBody.Length > 0 && pBody[0] != 0) Match(c);
+                    else { LeaveRoom(c); Send(c, 1516, BitConverter.GetBytes(c.m_nRoleId)); }
+                    break;
                 case 1518: LeaveRoom(c); break;
                 case 1170: ChooseRole(c, pBody); break;
                 case 1180:                                                      // role, state, speed, x, y, ...

@@ -150,6 +150,9 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_Name = m_State };
+        // States switch at once here, so there is never a transition or a next state.
+        public bool IsInTransition(int layerIndex) => false;
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
             m_State == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { m_Clip = new AnimationClip { name = m_State } } };
     }

@@ -137,6 +137,10 @@ public class ComponentTests : GameTestBase
         hide.m_bActive = false;
         hide.m_fDelayTime = 0.5f;
         hide.StartCalc();
+        // An inactive object is shown after the default second.
+        GameObject shown = new GameObject("shown");
+        shown.SetActive(false);
+        shown.AddComponent<DelayActive>().StartCalc();
         GameObject blood = new GameObject("blood");
         blood.AddComponent<BloodEffectTimer>();
         Player.RunFor(0.3f);
@@ -144,11 +148,13 @@ public class ComponentTests : GameTestBase
         Player.RunFor(0.4f);
         Assert.False(tip.activeSelf);
         Assert.Null(tip.GetComponent<DelayActive>());
+        Assert.False(shown.activeSelf);
 
         // Once only: shown again, the tip stays.
         tip.SetActive(true);
         Player.RunFor(0.8f);
         Assert.True(tip.activeSelf);
+        Assert.True(shown.activeSelf);
         Assert.True(blood);
         Until(() => !blood, 1.2f);
         Assert.Equal(0, Player.ErrorCount);

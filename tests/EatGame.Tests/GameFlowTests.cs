@@ -66,6 +66,12 @@ public class GameFlowTests : GameTestBase
         Player.RunFor(1f);
         Assert.NotNull(Find("gamestar/name/Text"));
         Assert.Equal(-1, UIBattle.instance.m_nRoleId);
+
+        // Another name can be tried with the same button.
+        Player.Command("type Input_Name 小丑鱼");
+        Player.Command("down bg");
+        Until(() => UIBattle.instance.m_nRoleId > 0);
+        Assert.Null(Find("gamestar/name/Text"));
     }
 
     [Fact]
@@ -81,6 +87,11 @@ public class GameFlowTests : GameTestBase
         Assert.Null(Find("gamestar/go/Text"));
         Assert.Equal("匹配中 3", Text("MatchingText"));
         Assert.Null(Find("UI_SelectHero(Clone)"));
+
+        // Once answered, the same button cancels the match.
+        Player.Command("down bg");
+        Until(() => Find("gamestar/go/Text") != null);
+        Assert.Null(Find("MatchingText"));
     }
 
     [Fact]
@@ -141,6 +152,13 @@ public class GameFlowTests : GameTestBase
         Assert.Equal("jingyu", other.name);
         Assert.False(other is Charactor2D_My);
         Assert.Equal(2, GameUtil.m_CharList.Count);
+
+        // Another fish for the same role takes the old one's place.
+        m_peer.Choose(peerRole, 1001, "对手");
+        Until(() => GameUtil.FindPlayer(peerRole).m_nTemplateId == 1001);
+        Player.Step();
+        Assert.False(other);
+        Assert.Equal(2, GameUtil.m_CharList.Count);
     }
 
     [Fact]
@@ -157,6 +175,15 @@ public class GameFlowTests : GameTestBase
     public void LostServerShowsTipAndReturnsToServerChoice()
     {
         EnterEatMain();
+        // Paused and back at once, as the engine tells it: the pause alone is reported.
+        void App(string message, bool state) => typeof(BattleMain).GetMethod(message, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(BattleMain.instance, new object[] { state });
+        string log = Capture(() =>
+        {
+            App("OnApplicationPause", true);
+            App("OnApplicationPause", false);
+            App("OnApplicationFocus", true);
+        });
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "PlayerEvent: 8"));
         m_server.Stop();
         Until(() => Find("UI_Tips(Clone)") != null);
         Assert.Equal("与服务器断开连接", Text("UI_Tips(Clone)/Text"));

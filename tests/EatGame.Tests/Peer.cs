@@ -72,6 +72,15 @@ class Peer : IDisposable
         Send(1515, new byte[] { 1 });
         int roleId = BitConverter.ToInt32(WaitFor(1516), 0);
         WaitFor(1517);
+        Choose(roleId, nTemplateId, name);
+        return roleId;
+    }
+
+    /// <summary>
+    /// Chooses a hero (1170) for the role under a name.
+    /// </summary>
+    public void Choose(int roleId, int nTemplateId, string name)
+    {
         byte[] utf = Encoding.UTF8.GetBytes(name);
         MemoryStream ms = new MemoryStream();
         BinaryWriter w = new BinaryWriter(ms);
@@ -80,7 +89,6 @@ class Peer : IDisposable
         w.Write(utf.Length);
         w.Write(utf);
         Send(1170, ms.ToArray());
-        return roleId;
     }
 
     /// <summary>
