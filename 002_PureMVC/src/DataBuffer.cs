@@ -287,7 +287,7 @@ public class DataBuffer
     // </summary>
     public void WriteUTF8String(string data)
     {
-        if (m_pos + data.Length > m_data.Length)
+        if (m_pos + System.Text.Encoding.UTF8.GetByteCount(data) > m_data.Length)
             throw new Exception("溢出stack overflow");
 
         byte[] temp = System.Text.Encoding.UTF8.GetBytes(data);

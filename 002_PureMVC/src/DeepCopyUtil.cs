@@ -53,7 +53,11 @@ public class DeepCopyUtil
 				field_infos = fieldinfo_cache[type];
 			}else
 			{
-				field_infos = type.GetFields(BF);
+				// Base classes' private fields, auto-property backing fields among them, are copied too.
+				List<FieldInfo> fields = new List<FieldInfo>();
+				for (Type t = type; t != null; t = t.BaseType)
+					fields.AddRange(t.GetFields(BF | BindingFlags.DeclaredOnly));
+				field_infos = fields.ToArray();
 				fieldinfo_cache.Add(type, field_infos);
 			}
 			
@@ -76,9 +80,10 @@ public class DeepCopyUtil
 		
 		// Needs a public parameterless constructor on T; a derived original's extra members are
 		// not copied.
-		T copy = (T)Activator.CreateInstance(typeof(T));
-		ReflectionCopy(original, copy);
-		return copy;
+		// Boxed once, so a struct's fields are written into the copy that is returned.
+		object copy = Activator.CreateInstance(typeof(T));
+		ReflectionCopy<object>(original, copy);
+		return (T)copy;
 	}
 	
 	

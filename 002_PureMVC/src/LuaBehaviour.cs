@@ -60,6 +60,15 @@ public class LuaBehaviour : MonoBehaviour
     protected void OnDestroy()
     {
         Debug.Log("~" + name + " was destroy!");
+        foreach (ILuaFunction func in luaFunctions.Values)
+        {
+            func.Dispose();
+        }
+        luaFunctions.Clear();
+        if (luaTable != null)
+        {
+            luaTable.Dispose();
+        }
     }
 
     #endregion

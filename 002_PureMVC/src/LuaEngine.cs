@@ -112,12 +112,11 @@ public class LuaEngine
     /// </summary>
     public void RemoveSeachPath(string fullPath)
     {
-        // The Lua state is not given the shortened list here, so it keeps the old search paths
-        // until the next AddSearchPath call.
         int index = searchPaths.IndexOf(fullPath);
         if (index >= 0)
         {
             searchPaths.RemoveAt(index);
+            luaState.SetSearchPath(searchPaths);
         }
     }
 
@@ -187,6 +186,11 @@ public class LuaEngine
         // ltClass is fetched fresh from the globals and disposed after the call, so callers never
         // own it.
         ILuaTable ltClass = luaState.GetGlobal().Get<ILuaTable>(strClassName);
+        // A missing class gives a null result, as a missing global function does.
+        if (ltClass == null)
+        {
+            return null;
+        }
 
         // 是类方法，需要把表String自身变量加入
         ArrayList arrayList = new ArrayList();

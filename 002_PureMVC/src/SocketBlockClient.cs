@@ -162,12 +162,15 @@ public class SocketBlockClient
 			SocketAsyncEventArgs e = new SocketAsyncEventArgs();
 			e.RemoteEndPoint = ep;
 			// The threads start before OnConnected runs.
-			e.Completed += (object sender, SocketAsyncEventArgs args) =>{
+			EventHandler<SocketAsyncEventArgs> pDone = (object sender, SocketAsyncEventArgs args) =>{
 				pFunc();
 				OnConnected(sender, args);
 			};
+			e.Completed += pDone;
 
-			m_Socket.ConnectAsync(e);
+			// A connect that completes at once raises no Completed event.
+			if (!m_Socket.ConnectAsync(e))
+				pDone(m_Socket, e);
 		}
 
 		return true;

@@ -21,9 +21,16 @@ public class ThreadHelper
     private void MyThread(System.Object obj)
     {
         tagThreadParam param = (tagThreadParam)obj;
-        // Runs on the new thread; an exception here never reaches WaitList, so EndFunc is not
-        // called.
-        Object retdata = param.HandleFunc(param.BeforeData);
+        // Runs on the new thread; a handler that throws hands its exception to EndFunc as the data.
+        Object retdata;
+        try
+        {
+            retdata = param.HandleFunc(param.BeforeData);
+        }
+        catch (Exception e)
+        {
+            retdata = e;
+        }
         tagThreadParamRet threadret = new tagThreadParamRet();
         threadret.AfterData = retdata;
         threadret.EndFunc = param.EndFunc;

@@ -217,7 +217,8 @@ public class UDPSocket
 
     public bool IsOpen()
     {
-        if (null == m_Socket || !m_Socket.Connected)
+        // A UDP socket is never Connected; it is open from Start until Close.
+        if (null == m_Socket)
         {
             return false;
         }

@@ -171,6 +171,7 @@ public class SocketTests
 
         UDPSocket server = new UDPSocket();
         Assert.True(server.StartServer(port));
+        Assert.True(server.IsOpen());
         UDPSocket client = new UDPSocket();
         Assert.True(client.StartClient());
         client.Send("127.0.0.1", port, new byte[] { 1, 2, 3, 4 }, 3);
@@ -178,6 +179,10 @@ public class SocketTests
         Assert.Equal(new byte[] { 1, 2, 3 }, packet.m_Buff);
         Assert.Null(server.GetPacket());
         client.Close();
+        server.Close();
+        Assert.False(server.IsOpen());
+        // Closed, the port is free for a restart.
+        Assert.True(server.StartServer(port));
         server.Close();
     }
 }

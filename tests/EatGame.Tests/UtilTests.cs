@@ -109,7 +109,7 @@ public class UtilTests
         Assert.NotEqual("小鱼", PlayerPrefs.GetString("PlayerName"));
         Assert.Equal("小鱼", mgr.GetString("PlayerName"));
         Assert.Equal("", mgr.GetString("Missing"));
-        Assert.Equal("", mgr.GetString("Missing", "not base64!"));
+        Assert.Equal("not base64!", mgr.GetString("Missing", "not base64!"));
         mgr.SetObject("Hero", new Dictionary<string, int> { { "level", 3 } });
         Assert.Equal(3, mgr.GetObject<Dictionary<string, int>>("Hero")["level"]);
 
@@ -134,6 +134,15 @@ public class UtilTests
         Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, workerThread);
         helper.DoWork();
         Assert.Single(done);
+
+        // A handler that throws still ends, with its exception as the data.
+        helper.CreateWork(data => throw new InvalidOperationException("no fish"), result => done.Add(result));
+        for (int i = 0; i < 500 && done.Count == 1; i++)
+        {
+            Thread.Sleep(10);
+            helper.DoWork();
+        }
+        Assert.Equal("no fish", Assert.IsType<InvalidOperationException>(done[1]).Message);
     }
 
     [Fact]
@@ -203,6 +212,15 @@ public class UtilTests
         public void SetName(string name) { m_strName = name; }
     }
 
+    public class SubHolder : Holder
+    {
+    }
+
+    public struct Spot
+    {
+        public int m_nX;
+    }
+
     [Fact]
     public void DeepCopyUtilCopiesFieldsAndWritableProperties()
     {
@@ -213,5 +231,11 @@ public class UtilTests
         Assert.Equal("shark", copy.Name);
         Assert.Same(original.List, copy.List);
         Assert.Equal(default(Holder), DeepCopyUtil.ReflectionCopy<Holder>(null));
+
+        // A base class's private field, and a struct's field.
+        SubHolder sub = new SubHolder();
+        sub.SetName("squid");
+        Assert.Equal("squid", DeepCopyUtil.ReflectionCopy(sub).Name);
+        Assert.Equal(3, DeepCopyUtil.ReflectionCopy(new Spot { m_nX = 3 }).m_nX);
     }
 }
