@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 6-12 and 15: the battle, played through the device commands against the server stand-in.
+/// The battle, played through the device commands against the server stand-in.
 /// </summary>
 public class BattleTests : GameTestBase
 {

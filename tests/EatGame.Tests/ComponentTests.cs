@@ -4,7 +4,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Job 21: each component on the object the game puts it on, run by the frame loop. The base class
+/// Each component on the object the game puts it on, run by the frame loop. The base class
 /// resets the player before each test (Player.Reset) and gives the arena for the own-fish components.
 /// </summary>
 public class ComponentTests : GameTestBase

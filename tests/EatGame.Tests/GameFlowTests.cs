@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-5, the timer and ping of 11, 13 and 14: from the first screen to the fish in the arena.
+/// From the first screen to the fish in the arena, with the round timer, ping, disconnect and panels.
 /// </summary>
 public class GameFlowTests : GameTestBase
 {
