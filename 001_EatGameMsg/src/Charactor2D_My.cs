@@ -43,17 +43,17 @@ public class Charactor2D_My : Charactor2D
     /// </summary>
     private void CheckGridVisiable()
     {
-        foreach (GameObject current in this.m_GridObjList)
+        foreach (GameObject gridObj in this.m_GridObjList)
         {
-            bool flag = true;
-            float num = Vector3.Distance(base.transform.position, current.transform.position);
-            if (num > 10f)
+            bool visible = true;
+            float distance = Vector3.Distance(base.transform.position, gridObj.transform.position);
+            if (distance > 10f)
             {
-                flag = false;
+                visible = false;
             }
-            if (flag != current.activeSelf)
+            if (visible != gridObj.activeSelf)
             {
-                current.SetActive(flag);
+                gridObj.SetActive(visible);
             }
         }
     }
@@ -68,16 +68,16 @@ public class Charactor2D_My : Charactor2D
         {
             this.m_pAttackBox = m_pModel.transform.Find("AttackBox").GetComponent<SphereCollider>();
         }
-        ColliderNotify component = this.m_pAttackBox.GetComponent<ColliderNotify>();
-        if (!component)
+        ColliderNotify notify = this.m_pAttackBox.GetComponent<ColliderNotify>();
+        if (!notify)
         {
-            component = this.m_pAttackBox.gameObject.AddComponent<ColliderNotify>();
+            notify = this.m_pAttackBox.gameObject.AddComponent<ColliderNotify>();
         }
         // Enter and Stay both go to OnAttackTrigger, so a target already inside the sphere keeps
         // being re-added and re-checked each physics step.
-        component.m_OnTriggerEnter = new Action<Collider>(this.OnAttackTrigger);
-        component.m_OnTriggerStay = new Action<Collider>(this.OnAttackTrigger);
-        component.m_OnTriggerExit = new Action<Collider>(this.OnAttackExit);
+        notify.m_OnTriggerEnter = new Action<Collider>(this.OnAttackTrigger);
+        notify.m_OnTriggerStay = new Action<Collider>(this.OnAttackTrigger);
+        notify.m_OnTriggerExit = new Action<Collider>(this.OnAttackExit);
         if (!this.m_pPower)
         {
             this.m_pPower = AssetMgr.instance.LoadInstance("Prefabs/UI/power").transform;
@@ -86,9 +86,9 @@ public class Charactor2D_My : Charactor2D
         }
         if (!this.m_pAttackCD)
         {
-            Transform transform = AssetMgr.instance.LoadInstance("Prefabs/UI/canattack").transform;
-            transform.SetParent(MySingleton<UIBattle>.instance.transform, false);
-            this.m_pAttackCD = transform.GetChild(0).GetComponent<Image>();
+            Transform attackCD = AssetMgr.instance.LoadInstance("Prefabs/UI/canattack").transform;
+            attackCD.SetParent(MySingleton<UIBattle>.instance.transform, false);
+            this.m_pAttackCD = attackCD.GetChild(0).GetComponent<Image>();
         }
         this.m_pMainCamera = base.transform.Find("/Main Camera").GetComponent<Camera>();
         MySingleton<UIBattle>.instance.RefreshSkillBtns();
@@ -100,11 +100,10 @@ public class Charactor2D_My : Charactor2D
         }
         // Spawners are collected once here; any spawned later are never distance-checked. Calling
         // Init twice adds each one twice.
-        ItemSpawner[] array = UnityEngine.Object.FindObjectsOfType<ItemSpawner>();
-        ItemSpawner[] array2 = array;
-        for (int i = 0; i < array2.Length; i++)
+        ItemSpawner[] spawners = UnityEngine.Object.FindObjectsOfType<ItemSpawner>();
+        for (int i = 0; i < spawners.Length; i++)
         {
-            ItemSpawner itemSpawner = array2[i];
+            ItemSpawner itemSpawner = spawners[i];
             this.m_GridObjList.Add(itemSpawner.gameObject);
         }
     }
@@ -126,8 +125,8 @@ public class Charactor2D_My : Charactor2D
             // Runs backwards so RemoveAt on a destroyed target does not skip the next entry.
             for (int i = this.m_AttackTargetList.Count - 1; i >= 0; i--)
             {
-                Charactor2D charactor2D = this.m_AttackTargetList[i];
-                if (!charactor2D)
+                Charactor2D target = this.m_AttackTargetList[i];
+                if (!target)
                 {
                     this.m_AttackTargetList.RemoveAt(i);
                 }
@@ -135,7 +134,7 @@ public class Charactor2D_My : Charactor2D
                 {
                     if (skillDamage > 0)
                     {
-                        BattleUtil.OnDamage(this, charactor2D, skillDamage);
+                        BattleUtil.OnDamage(this, target, skillDamage);
                     }
                 }
             }
@@ -154,14 +153,14 @@ public class Charactor2D_My : Charactor2D
         {
             return;
         }
-        Charactor2D component = other.attachedRigidbody.GetComponent<Charactor2D>();
-        if (!component)
+        Charactor2D target = other.attachedRigidbody.GetComponent<Charactor2D>();
+        if (!target)
         {
             return;
         }
-        if (this.m_AttackTargetList.Contains(component))
+        if (this.m_AttackTargetList.Contains(target))
         {
-            this.m_AttackTargetList.Remove(component);
+            this.m_AttackTargetList.Remove(target);
         }
     }
 
@@ -173,10 +172,10 @@ public class Charactor2D_My : Charactor2D
     {
         for (int i = this.m_AttackTargetList.Count - 1; i >= 0; i--)
         {
-            Charactor2D charactor2D = this.m_AttackTargetList[i];
-            if (charactor2D != null)
+            Charactor2D target = this.m_AttackTargetList[i];
+            if (target != null)
             {
-                if (charactor2D.IsDead() || charactor2D.m_nHp <= 0)
+                if (target.IsDead() || target.m_nHp <= 0)
                 {
                     this.m_AttackTargetList.RemoveAt(i);
                 }
@@ -199,24 +198,24 @@ public class Charactor2D_My : Charactor2D
         {
             return;
         }
-        Charactor2D component = other.attachedRigidbody.GetComponent<Charactor2D>();
-        if (component == null || component == this)
+        Charactor2D target = other.attachedRigidbody.GetComponent<Charactor2D>();
+        if (target == null || target == this)
         {
             return;
         }
-        if (!this.m_AttackTargetList.Contains(component))
+        if (!this.m_AttackTargetList.Contains(target))
         {
-            this.m_AttackTargetList.Add(component);
+            this.m_AttackTargetList.Add(target);
         }
         this.CheckTargetVaild();
         // Targeting and stopping happen only while not attacking, so a running attack keeps its
         // chosen target.
         if (!this.IsAttacking())
         {
-            this.m_TrackingTarget = component;
+            this.m_TrackingTarget = target;
             // Either side being protected stops the run-cancel and auto-run reset, but the target
             // is still tracked.
-            if (component.m_bIsProtected || this.m_bIsProtected)
+            if (target.m_bIsProtected || this.m_bIsProtected)
             {
                 return;
             }
@@ -224,12 +223,11 @@ public class Charactor2D_My : Charactor2D
             // back to Idle.
             if (this.IsRunning())
             {
-                Buff_2[] components = base.GetComponents<Buff_2>();
-                Buff_2[] array = components;
-                for (int i = 0; i < array.Length; i++)
+                Buff_2[] sprintBuffs = base.GetComponents<Buff_2>();
+                for (int i = 0; i < sprintBuffs.Length; i++)
                 {
-                    Buff_2 buff_ = array[i];
-                    buff_.RealDestroyMyself();
+                    Buff_2 sprintBuff = sprintBuffs[i];
+                    sprintBuff.RealDestroyMyself();
                 }
                 this.ChangeMotionState(Charactor2D.eMotionState.Idle);
             }
@@ -256,18 +254,18 @@ public class Charactor2D_My : Charactor2D
     /// </summary>
     public Vector2 CalcInput()
     {
-        float axis = ETCInput.GetAxis("Horizontal");
-        float axis2 = ETCInput.GetAxis("Vertical");
-        Vector2 vector = new Vector2(axis, axis2);
+        float horizontal = ETCInput.GetAxis("Horizontal");
+        float vertical = ETCInput.GetAxis("Vertical");
+        Vector2 input = new Vector2(horizontal, vertical);
         if (!this.m_bCanMove)
         {
-            vector = Vector2.zero;
+            input = Vector2.zero;
         }
-        if (vector == Vector2.zero)
+        if (input == Vector2.zero)
         {
-            vector = this.m_vAutoDir;
+            input = this.m_vAutoDir;
         }
-        return vector;
+        return input;
     }
 
     /// <summary>
@@ -284,8 +282,8 @@ public class Charactor2D_My : Charactor2D
             }
             else
             {
-                ETCJoystick component = base.transform.Find("/LuaGameMain/UIRoot/Canvas/joystick").GetComponent<ETCJoystick>();
-                if (component.visible)
+                ETCJoystick joystick = base.transform.Find("/LuaGameMain/UIRoot/Canvas/joystick").GetComponent<ETCJoystick>();
+                if (joystick.visible)
                 {
                     return;
                 }
@@ -294,11 +292,11 @@ public class Charactor2D_My : Charactor2D
         }
         else
         {
-            float axis = ETCInput.GetAxis("Horizontal");
-            float axis2 = ETCInput.GetAxis("Vertical");
-            Vector2 vector = new Vector2(axis, axis2);
+            float horizontal = ETCInput.GetAxis("Horizontal");
+            float vertical = ETCInput.GetAxis("Vertical");
+            Vector2 joystickInput = new Vector2(horizontal, vertical);
             // Any joystick movement makes the current input the new auto-run direction.
-            if (vector != Vector2.zero)
+            if (joystickInput != Vector2.zero)
             {
                 this.m_vAutoDir = this.m_vInput;
             }
@@ -322,14 +320,14 @@ public class Charactor2D_My : Charactor2D
             return;
         }
         this.CheckAutoDir();
-        Vector2 vector = this.GetInput();
-        Vector3 v = new Vector3(vector.x, vector.y);
+        Vector2 input = this.GetInput();
+        Vector3 moveDir = new Vector3(input.x, input.y);
         // Moves toward a point one unit away in the input direction; zero input gives the own
         // position, so it stands still.
-        this.Move(base.transform.position + v.normalized);
+        this.Move(base.transform.position + moveDir.normalized);
         this.TrackingTarget();
-        bool flag = vector == Vector2.zero;
-        if (flag)
+        bool noInput = input == Vector2.zero;
+        if (noInput)
         {
             if (!this.IsAttacking() && !this.IsRunning() && !this.IsHurt() && !this.IsIdle())
             {
@@ -341,9 +339,9 @@ public class Charactor2D_My : Charactor2D
             this.FireEvent(Charactor2D.eEventType.MoveForward, null);
         }
         // An extra send happens only when input changes, on top of the 15 Hz timer.
-        if (vector != this.m_LastInput)
+        if (input != this.m_LastInput)
         {
-            this.m_LastInput = vector;
+            this.m_LastInput = input;
             if (this != null)
             {
                 NetMsg_Game.SendPlayerInfo(this, false);
@@ -388,7 +386,7 @@ public class Charactor2D_My : Charactor2D
     }
 
     [DebuggerHidden]
-    private IEnumerator dl()
+    private IEnumerator BaseOnDie()
     {
         return base.OnDie();
     }
@@ -450,38 +448,38 @@ public class Charactor2D_My : Charactor2D
         {
             return;
         }
-        int skillIdByIndex = this.GetSkillIdByIndex(0);
-        if (skillIdByIndex < 0)
+        int skillId = this.GetSkillIdByIndex(0);
+        if (skillId < 0)
         {
             return;
         }
-        float skillMpCost = this.GetSkillMpCost(skillIdByIndex);
+        float skillMpCost = this.GetSkillMpCost(skillId);
         if (skillMpCost > 0f)
         {
             return;
         }
-        float skillSpCost = this.GetSkillSpCost(skillIdByIndex);
+        float skillSpCost = this.GetSkillSpCost(skillId);
         if (skillSpCost > 0f)
         {
             return;
         }
-        SkillData skillData = this.FindSkill(skillIdByIndex);
-        float num = (float)(double)GameUtil.m_pSkillCfg[string.Concat(skillIdByIndex)]["coolTime"];
-        float num2 = Time.time - skillData.m_fLastUseTime;
-        float num3 = num - num2;
-        if ((double)num3 > 0.0)
+        SkillData skillData = this.FindSkill(skillId);
+        float coolTime = (float)(double)GameUtil.m_pSkillCfg[string.Concat(skillId)]["coolTime"];
+        float elapsed = Time.time - skillData.m_fLastUseTime;
+        float remaining = coolTime - elapsed;
+        if (remaining > 0.0)
         {
             // Uses the fractional part of the remaining time; for example 2.25 s remaining gives
             // 0.25, so |0.5-0.25|*2 = 0.5, a lerp of 0.525, and a ratio of 0.475. The pulse
             // repeats every second.
-            float num4 = num3 - (float)((int)num3);
-            float num5 = Mathf.Lerp(0.35f, 0.7f, Mathf.Abs(0.5f - num4) * 2f);
-            num5 = 1f - num5;
+            float fraction = remaining - (int)remaining;
+            float lerpRatio = Mathf.Lerp(0.35f, 0.7f, Mathf.Abs(0.5f - fraction) * 2f);
+            lerpRatio = 1f - lerpRatio;
             Color color = new Color(0f, 0f, 0f, 1f);
             if (this.m_pSkin && this.m_pSkin.material)
             {
                 this.m_pSkin.material.SetColor("_Color", color);
-                this.m_pSkin.material.SetFloat("_LerpRatio", num5);
+                this.m_pSkin.material.SetFloat("_LerpRatio", lerpRatio);
             }
         }
         else
@@ -518,7 +516,7 @@ public class Charactor2D_My : Charactor2D
 
     protected override IEnumerator OnDie()
     {
-        yield return this.dl();
+        yield return this.BaseOnDie();
         // The death flag is sent only after the base death coroutine ends.
         NetMsg_Game.SendPlayerInfo(this, true);
     }
@@ -543,9 +541,9 @@ public class Charactor2D_My : Charactor2D
         int skillId = this.GetSkillIdByIndex(1);
         // The fan's angle and radius come from the buff linked to the skill in slot 1, in its
         // param4 and param5.
-        JsonData jsonData = Charactor2D.m_pSkillCfg[skillId.ToString()];
-        int num = (int)jsonData["buffId"];
-        this.pBuffCfg = GameUtil.m_pBuffCfg[string.Concat(num)];
+        JsonData skillCfg = Charactor2D.m_pSkillCfg[skillId.ToString()];
+        int buffId = (int)skillCfg["buffId"];
+        this.pBuffCfg = GameUtil.m_pBuffCfg[string.Concat(buffId)];
         this.m_fAngle = (float)(double)this.pBuffCfg["param4"];
         this.m_fRadius = (float)(double)this.pBuffCfg["param5"];
     }
@@ -566,21 +564,21 @@ public class Charactor2D_My : Charactor2D
         {
             return;
         }
-        Dictionary<Charactor2D, float> dictionary = GameUtil.CheckInSightEnemy(this, players, this.m_fRadius, this.m_fAngle);
+        Dictionary<Charactor2D, float> inSight = GameUtil.CheckInSightEnemy(this, players, this.m_fRadius, this.m_fAngle);
         for (int i = 0; i < players.Count; i++)
         {
-            Charactor2D charactor2D = players[i];
-            if (!charactor2D)
+            Charactor2D player = players[i];
+            if (!player)
             {
                 continue;
             }
-            if (dictionary.ContainsKey(charactor2D))
+            if (inSight.ContainsKey(player))
             {
-                charactor2D.m_bIsSelected = true;
+                player.m_bIsSelected = true;
             }
             else
             {
-                charactor2D.m_bIsSelected = false;
+                player.m_bIsSelected = false;
             }
         }
     }
