@@ -13,19 +13,19 @@ internal class BattleUtil
         {
             return;
         }
-        int num = (int)((float)(double)Attacker.m_pRoleCfg["damage"] * nDamage);
-        num = (int)((float)num * Attacker.m_fSkillRatio);
-        num = Mathf.Clamp(num, 0, Defener.m_nHp);
+        int nHurt = (int)((float)(double)Attacker.m_pRoleCfg["damage"] * nDamage);
+        nHurt = (int)(nHurt * Attacker.m_fSkillRatio);
+        nHurt = Mathf.Clamp(nHurt, 0, Defener.m_nHp);
         // The attacker's heal and exp gain use the separate damageexperience factor with the same
         // cap, so they can differ from the damage dealt.
-        int num2 = (int)((float)(double)Attacker.m_pRoleCfg["damageexperience"] * nDamage);
-        num2 = (int)((float)num2 * Attacker.m_fSkillRatio);
-        num2 = Mathf.Clamp(num2, 0, Defener.m_nHp);
-        Defener.AddHp(-num, Attacker);
-        Defener.AddExp(-num);
-        Attacker.AddHp(num2, Attacker);
-        Attacker.AddExp(num2);
-        NetMsg_Game.SendPlayerHurt(-1, Attacker.m_nRoleId, Defener.m_nRoleId, num, false);
+        int nGain = (int)((float)(double)Attacker.m_pRoleCfg["damageexperience"] * nDamage);
+        nGain = (int)(nGain * Attacker.m_fSkillRatio);
+        nGain = Mathf.Clamp(nGain, 0, Defener.m_nHp);
+        Defener.AddHp(-nHurt, Attacker);
+        Defener.AddExp(-nHurt);
+        Attacker.AddHp(nGain, Attacker);
+        Attacker.AddExp(nGain);
+        NetMsg_Game.SendPlayerHurt(-1, Attacker.m_nRoleId, Defener.m_nRoleId, nHurt, false);
     }
 
     /// <summary>
@@ -38,20 +38,20 @@ internal class BattleUtil
         {
             return;
         }
-        int num = Defener.m_nHp;
-        Defener.AddHp(-num, Attacker);
-        Defener.AddExp(-num);
+        int nHurt = Defener.m_nHp;
+        Defener.AddHp(-nHurt, Attacker);
+        Defener.AddExp(-nHurt);
         if (Defener.m_nHp <= 0)
         {
             MySingleton<UIBattle>.instance.AddKillNum(Attacker);
         }
-        int num2 = num;
-        if (num2 < 0)
+        int nGain = nHurt;
+        if (nGain < 0)
         {
-            num2 = 0;
+            nGain = 0;
         }
-        Attacker.AddHp(num2, Attacker);
-        Attacker.AddExp(num2);
-        NetMsg_Game.SendPlayerHurt(-1, Attacker.m_nRoleId, Defener.m_nRoleId, num, false);
+        Attacker.AddHp(nGain, Attacker);
+        Attacker.AddExp(nGain);
+        NetMsg_Game.SendPlayerHurt(-1, Attacker.m_nRoleId, Defener.m_nRoleId, nHurt, false);
     }
 }
