@@ -28,7 +28,7 @@ public class Buff_9 : Buff
         int levelExperience = (int) GameUtil.m_pHerosLevelCfg[this.m_Owner.m_nProfession][level]["experience"];
         // Experience is kept, so the ratio is measured against the boosted level's requirement and
         // can fall below 1.
-        this.m_Owner.m_fExpRatio = ((float) this.m_Owner.m_nExp) / ((float) levelExperience);
+        this.m_Owner.m_fExpRatio = ((float) this.m_Owner.m_nExp) / levelExperience;
         this.m_Owner.LifeChanged(false);
         this.m_pEffect = GameUtil.FindChild(base.transform, "Effect_skill");
         this.ShowEffectOrNot(true);
@@ -37,7 +37,7 @@ public class Buff_9 : Buff
     private void ResetController()
     {
         AnimatorOverrideController controller = new AnimatorOverrideController();
-        (controller as UnityEngine.Object).name = "OnInflate";
+        controller.name = "OnInflate";
         controller.runtimeAnimatorController = this.m_pPrimController;
         controller["Move"] = this.GetClip("Move_b");
         controller["Idle"] = this.GetClip("Idle_b");
@@ -52,7 +52,7 @@ public class Buff_9 : Buff
     {
         foreach (AnimationClip clip in this.m_pPrimController.animationClips)
         {
-            if (string.Equals((clip as UnityEngine.Object).name, clipName))
+            if (string.Equals(clip.name, clipName))
             {
                 return clip;
             }
@@ -65,7 +65,7 @@ public class Buff_9 : Buff
         base.DestroyMyself();
         // Inverts the boost and rounds up; level 6 with ratio 0.5 gives ceil(4.0) = 4, level 7
         // gives ceil(4.67) = 5.
-        int level = (int) Mathf.Ceil((float) (this.m_Owner.m_nLevel / (this.m_fLvModifyRatio + 1f)));
+        int level = (int) Mathf.Ceil(this.m_Owner.m_nLevel / (this.m_fLvModifyRatio + 1f));
         this.m_Owner.m_nHp = (int) GameUtil.m_pHerosLevelCfg[this.m_Owner.m_nProfession][level]["life"];
         this.m_Owner.LifeChanged(false);
         // Cap comes back from the general config, not from the value seen before Start.
