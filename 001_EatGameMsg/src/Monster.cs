@@ -112,11 +112,11 @@ class Monster : MonoBehaviour
 
         // The list is walked backwards so RemoveAt does not skip entries.
         for (int i = m_pOwner.m_AttackTargetList.Count - 1; i >= 0;--i) {
-            Charactor2D obj = m_pOwner.m_AttackTargetList[i];
-            if (obj != null)
+            Charactor2D pTarget = m_pOwner.m_AttackTargetList[i];
+            if (pTarget != null)
             {
                 //对方是否已死
-                if (obj.IsDead () || obj.m_nHp <= 0)
+                if (pTarget.IsDead () || pTarget.m_nHp <= 0)
                 {
                     m_pOwner.m_AttackTargetList.RemoveAt(i);
                 }
@@ -178,15 +178,15 @@ class Monster : MonoBehaviour
 			int nDamadeBaes = m_pOwner.GetSkillDamage(nSkillId);
             for (int i = m_pOwner.m_AttackTargetList.Count - 1; i >= 0; --i)
             {
-                Charactor2D obj = m_pOwner.m_AttackTargetList[i];
-                if (!obj)
+                Charactor2D pTarget = m_pOwner.m_AttackTargetList[i];
+                if (!pTarget)
                 {
                     m_pOwner.m_AttackTargetList.RemoveAt(i);
                     continue;
                 }
 
 				if(nDamadeBaes>0)
-                	BattleUtil.OnDamage(m_pOwner, obj, nDamadeBaes);
+                	BattleUtil.OnDamage(m_pOwner, pTarget, nDamadeBaes);
             }
 
             // The list is only cleared for damaging skills, so a zero-damage skill keeps the
