@@ -241,11 +241,11 @@ public class AI_NPC2 : MonoBehaviour {
 		float curAngle = GameUtil.FromToAngle(Vector3.right, curDir);
 
 		//向某个随机方向走 
-		float newDir = Random.value  *360f + curAngle;
-		newDir = GameUtil.Clamp180 (newDir);
-		float value = newDir * Mathf.Deg2Rad;
+		float newAngle = Random.value  *360f + curAngle;
+		newAngle = GameUtil.Clamp180 (newAngle);
+		float newRadian = newAngle * Mathf.Deg2Rad;
 
-		var newDirVec = new Vector3 (Mathf.Cos (value), Mathf.Sin (value), 0);
+		var newDirVec = new Vector3 (Mathf.Cos (newRadian), Mathf.Sin (newRadian), 0);
 
 		m_pOwner.m_vLastNoneZeroInput = newDirVec;
 		m_pOwner.m_vAutoDir = newDirVec;
@@ -262,9 +262,9 @@ public class AI_NPC2 : MonoBehaviour {
         if (other.attachedRigidbody == null)
             return;
 
-        Charactor2D _charactor = other.attachedRigidbody.GetComponent<Charactor2D>();
+        Charactor2D psc = other.attachedRigidbody.GetComponent<Charactor2D>();
 
-        if (_charactor == null || _charactor == m_pOwner)
+        if (psc == null || psc == m_pOwner)
             return;
 
         
@@ -272,7 +272,6 @@ public class AI_NPC2 : MonoBehaviour {
             return;
 
         //受击判定居于碰撞盒而不是角色本身
-        Charactor2D psc = _charactor;
 
 		if (m_pOwner.IsAttacking ()) {
 			return;
