@@ -566,7 +566,7 @@ public class Charactor2D : LifeObj
             FireEvent(eEventType.Idle, null);
         }
 
-        m_fHpPercent = (float)m_nHp / (float)m_nMaxHp;
+        m_fHpPercent = (float)m_nHp / m_nMaxHp;
 
         if (IsDead())
         {
@@ -820,15 +820,15 @@ public class Charactor2D : LifeObj
             {
                 for (int i = 0; i < GameUtil.m_pHerosLevelCfg[m_nProfession].Count; ++i)
                 {
-                    JsonData jsonData = GameUtil.m_pHerosLevelCfg[m_nProfession][i + 1];
-                    currLife = (int)jsonData["life"];
-                    nextLv = GetNextLv((int)jsonData["level"]);
+                    JsonData levelCfg = GameUtil.m_pHerosLevelCfg[m_nProfession][i + 1];
+                    currLife = (int)levelCfg["life"];
+                    nextLv = GetNextLv((int)levelCfg["level"]);
                     nextLife = (int)GameUtil.m_pHerosLevelCfg[m_nProfession][nextLv]["life"];
-                    if ((int)m_pRoleCfg["id"] == (int)jsonData["id"] &&
+                    if ((int)m_pRoleCfg["id"] == (int)levelCfg["id"] &&
                        m_nHp >= currLife && m_nHp < nextLife)
                     {
 
-                        RefreshLevelCfg(int.Parse((string)jsonData["key"]));
+                        RefreshLevelCfg(int.Parse((string)levelCfg["key"]));
                         break;
                     }
                 }
@@ -1121,8 +1121,8 @@ public class Charactor2D : LifeObj
             {
                 continue;
             }
-            var buff = GetComponents(m_BuffTypeMap[currType]);
-            foreach (var currBuff in buff)
+            var buffs = GetComponents(m_BuffTypeMap[currType]);
+            foreach (var currBuff in buffs)
             {
                 if (currBuff)
                 {
@@ -1231,7 +1231,7 @@ public class Charactor2D : LifeObj
             float recoveryTime = (float)(double)m_pRoleCfg["recoveryTime"];
             float fTime = 0;
 
-            fTime = ((float)energyconsumption - m_fMp) / recoveryTime;
+            fTime = (energyconsumption - m_fMp) / recoveryTime;
 
             return fTime;
         }
@@ -1336,8 +1336,8 @@ public class Charactor2D : LifeObj
         {
             if (m_LastUseSkillData != null)
             {
-                JsonData jsonData = m_pSkillCfg[nSkillId.ToString()];
-                if ((int)jsonData["priority"] <= (int)m_LastUseSkillData["priority"])
+                JsonData skillCfg = m_pSkillCfg[nSkillId.ToString()];
+                if ((int)skillCfg["priority"] <= (int)m_LastUseSkillData["priority"])
                 {
                     return;
                 }
@@ -1565,11 +1565,11 @@ public class Charactor2D : LifeObj
 
 
         string szActionName = (string)pSkillCfg["action"];
-        float szActionTime = (float)(double)pSkillCfg["actiontime"];
+        float fActionTime = (float)(double)pSkillCfg["actiontime"];
         skillData.m_fLastUseTime = Time.time;
         if (szActionName.Length > 0)
         {
-            ChangeMotionState(actionType, szActionName, szActionTime, actionSpeed);
+            ChangeMotionState(actionType, szActionName, fActionTime, actionSpeed);
         }
         else
         {
