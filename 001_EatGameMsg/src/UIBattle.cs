@@ -44,8 +44,8 @@ public class UIBattle : MySingleton<UIBattle>
     private void Start()
     {
         this.m_nCurrUseSkillIndex = -1;
-        Transform transform = base.transform.Find("FPS");
-        transform.gameObject.AddComponent<LTFPSPanel>().fpsText = transform.GetComponent<Text>();
+        Transform fps = base.transform.Find("FPS");
+        fps.gameObject.AddComponent<LTFPSPanel>().fpsText = fps.GetComponent<Text>();
         Transform joystick = base.transform.parent.Find("joystick");
         joystick.transform.localScale = (Vector3.one * 0.7f);
         joystick.GetComponent<ETCJoystick>().userArea = base.transform.Find("JoystickMoveArea") as RectTransform;
@@ -127,10 +127,10 @@ public class UIBattle : MySingleton<UIBattle>
     private void OnDestroy()
     {
         // The joystick lives under the parent canvas, so it is removed here by hand.
-        Transform transform = base.transform.parent.Find("joystick");
-        if (transform)
+        Transform joystick = base.transform.parent.Find("joystick");
+        if (joystick)
         {
-            UnityEngine.Object.Destroy(transform.gameObject);
+            UnityEngine.Object.Destroy(joystick.gameObject);
         }
         if (this.m_chColorCoName != null)
         {
@@ -202,8 +202,8 @@ public class UIBattle : MySingleton<UIBattle>
         if (this.m_pRankTextList != null)
         {
             Charactor2D[] rankingByExp = GameUtil.GetRankingByExp();
-            Transform transform = base.transform.Find("ranking");
-            bool flag = false;
+            Transform ranking = base.transform.Find("ranking");
+            bool myRankWritten = false;
             // Loops over the longer of players and rows so extra rows get cleared and a local
             // player ranked below ten is still found.
             for (int i = 0; i < Mathf.Max(rankingByExp.Length, this.m_pRankTextList.Length); i++)
@@ -211,7 +211,7 @@ public class UIBattle : MySingleton<UIBattle>
                 Transform rankImage;
                 // Past the visible rows the loop continues only until the local player has been
                 // written.
-                if ((i > (this.m_pRankTextList.Length - 1)) && flag)
+                if ((i > (this.m_pRankTextList.Length - 1)) && myRankWritten)
                 {
                     break;
                 }
@@ -220,7 +220,7 @@ public class UIBattle : MySingleton<UIBattle>
                     if (i < this.m_pRankTextList.Length)
                     {
                         this.RankListRule(i, this.m_pRankTextList[i], rankingByExp[i].GetName());
-                        rankImage = transform.Find((i + 1) + "/Image");
+                        rankImage = ranking.Find((i + 1) + "/Image");
                         if ((rankImage != null) && !rankImage.gameObject.activeInHierarchy)
                         {
                             rankImage.gameObject.SetActive(true);
@@ -229,7 +229,7 @@ public class UIBattle : MySingleton<UIBattle>
                     if (rankingByExp[i] is Charactor2D_My)
                     {
                         this.MyRankRule(i, this.m_pMyRankText, rankingByExp[i].GetName());
-                        flag = true;
+                        myRankWritten = true;
                     }
                 }
                 else
@@ -237,7 +237,7 @@ public class UIBattle : MySingleton<UIBattle>
                     // Only reached for i under 10, since any i past the rows is also below the
                     // player count.
                     this.m_pRankTextList[i].text = string.Empty;
-                    rankImage = transform.Find((i + 1) + "/Image");
+                    rankImage = ranking.Find((i + 1) + "/Image");
                     if ((rankImage != null) && rankImage.gameObject.activeInHierarchy)
                     {
                         rankImage.gameObject.SetActive(false);
@@ -274,10 +274,10 @@ public class UIBattle : MySingleton<UIBattle>
 
     private void MyRankRule(int rank, Text rankText, string name)
     {
-        Image component = rankText.transform.Find("Image").GetComponent<Image>();
+        Image medalImage = rankText.transform.Find("Image").GetComponent<Image>();
         if (rank > 2)
         {
-            component.gameObject.SetActive(false);
+            medalImage.gameObject.SetActive(false);
             // Uses >= unlike RankListRule, since the own row can show ranks past 10.
             if (rank >= 9)
             {
@@ -291,7 +291,7 @@ public class UIBattle : MySingleton<UIBattle>
         else
         {
             rankText.text = "     " + name;
-            component.gameObject.SetActive(true);
+            medalImage.gameObject.SetActive(true);
             Sprite sprite = null;
             if (rank == 0)
             {
@@ -305,7 +305,7 @@ public class UIBattle : MySingleton<UIBattle>
             {
                 sprite = AssetMgr.instance.LoadRes("Prefabs/Icon/SettlementNO3", typeof(Sprite)) as Sprite;
             }
-            component.sprite = sprite;
+            medalImage.sprite = sprite;
         }
     }
 
@@ -330,9 +330,9 @@ public class UIBattle : MySingleton<UIBattle>
             // A negative id marks an empty slot.
             if (skillId >= 0)
             {
-                Image component = GameObject.Find(string.Format("contains/btSkill{0}/Image", i)).GetComponent<Image>();
-                Text text = GameObject.Find(string.Format("contains/btSkill{0}/Text", i)).GetComponent<Text>();
-                component.color = Color.blue;
+                Image cdImage = GameObject.Find(string.Format("contains/btSkill{0}/Image", i)).GetComponent<Image>();
+                Text cdText = GameObject.Find(string.Format("contains/btSkill{0}/Text", i)).GetComponent<Text>();
+                cdImage.color = Color.blue;
                 float skillMpCost = this.m_MyRole.GetSkillMpCost(skillId);
                 float skillSpCost = this.m_MyRole.GetSkillSpCost(skillId);
                 // Cost type decides which gauge drives the cooldown: MP first, then SP, otherwise
@@ -341,8 +341,8 @@ public class UIBattle : MySingleton<UIBattle>
                 {
                     if (this.m_MyRole.CheckSkillEnoughMP(skillId))
                     {
-                        component.fillAmount = 0f;
-                        text.text = string.Empty;
+                        cdImage.fillAmount = 0f;
+                        cdText.text = string.Empty;
                         if (this.m_pPlayerAttackCD.activeInHierarchy && (i == 1))
                         {
                             this.m_pPlayerCDImage.fillAmount = 0f;
@@ -351,11 +351,11 @@ public class UIBattle : MySingleton<UIBattle>
                     }
                     else
                     {
-                        component.fillAmount = 1f - (this.m_MyRole.m_fMp / skillMpCost);
+                        cdImage.fillAmount = 1f - (this.m_MyRole.m_fMp / skillMpCost);
                         // Seconds to wait = missing MP / regen rate; 30 cost, 12 MP, regen 6 gives
                         // 3.
                         float mpWaitTime = (skillMpCost - this.m_MyRole.m_fMp) / this.m_MyRole.GetMPRecoverSpeed(skillId);
-                        text.text = Math.Ceiling((double) mpWaitTime) + string.Empty;
+                        cdText.text = Math.Ceiling(mpWaitTime) + string.Empty;
                         this.ShowPlayerAttackCD(i, this.m_MyRole.m_fMp / skillMpCost);
                     }
                 }
@@ -363,8 +363,8 @@ public class UIBattle : MySingleton<UIBattle>
                 {
                     if (this.m_MyRole.CheckSkillEnoughSp(skillId))
                     {
-                        component.fillAmount = 0f;
-                        text.text = string.Empty;
+                        cdImage.fillAmount = 0f;
+                        cdText.text = string.Empty;
                         if (this.m_pPlayerAttackCD.activeInHierarchy && (i == 1))
                         {
                             this.m_pPlayerCDImage.fillAmount = 0f;
@@ -373,9 +373,9 @@ public class UIBattle : MySingleton<UIBattle>
                     }
                     else
                     {
-                        component.fillAmount = 1f - (this.m_MyRole.m_fSp / skillSpCost);
+                        cdImage.fillAmount = 1f - (this.m_MyRole.m_fSp / skillSpCost);
                         float spWaitTime = (skillSpCost - this.m_MyRole.m_fSp) / this.m_MyRole.GetSPRecoverSpeed(skillId);
-                        text.text = Math.Ceiling((double) spWaitTime) + string.Empty;
+                        cdText.text = Math.Ceiling(spWaitTime) + string.Empty;
                         this.ShowPlayerAttackCD(i, this.m_MyRole.m_fSp / skillSpCost);
                     }
                 }
@@ -394,8 +394,8 @@ public class UIBattle : MySingleton<UIBattle>
                     float elapsed = Time.time - fLastUseTime;
                     if (elapsed > coolTime)
                     {
-                        component.fillAmount = 0f;
-                        text.text = string.Empty;
+                        cdImage.fillAmount = 0f;
+                        cdText.text = string.Empty;
                         if (this.m_pPlayerAttackCD.activeInHierarchy && (i == 1))
                         {
                             this.m_pPlayerCDImage.fillAmount = 0f;
@@ -406,8 +406,8 @@ public class UIBattle : MySingleton<UIBattle>
                     {
                         // Fill shrinks from 1 to 0 over the cooldown; 2 s into a 5 s cooldown
                         // shows 0.6 and "3".
-                        component.fillAmount = 1f - (elapsed / coolTime);
-                        text.text = Mathf.Ceil(coolTime - elapsed) + string.Empty;
+                        cdImage.fillAmount = 1f - (elapsed / coolTime);
+                        cdText.text = Mathf.Ceil(coolTime - elapsed) + string.Empty;
                         this.ShowPlayerAttackCD(i, elapsed / coolTime);
                     }
                 }
@@ -439,10 +439,10 @@ public class UIBattle : MySingleton<UIBattle>
     {
         if (this.m_pPlayerAttackCD && (this.m_MyRole != null))
         {
-            Vector2 vector = (Vector2) this.m_MyRole.gameObject.transform.position;
+            Vector2 rolePos = this.m_MyRole.gameObject.transform.position;
             // Keeps the ring above the player by mapping its world position into the parent
             // canvas.
-            this.m_pPlayerAttackCD.transform.GetComponent<RectTransform>().anchoredPosition = (Vector2) GameUtil.WorldToUIPoint(MySingleton<UIBattle>.instance.transform.parent.GetComponent<Canvas>(), new Vector3(vector.x, vector.y, 0f));
+            this.m_pPlayerAttackCD.transform.GetComponent<RectTransform>().anchoredPosition = GameUtil.WorldToUIPoint(MySingleton<UIBattle>.instance.transform.parent.GetComponent<Canvas>(), new Vector3(rolePos.x, rolePos.y, 0f));
         }
     }
 
@@ -457,21 +457,21 @@ public class UIBattle : MySingleton<UIBattle>
         {
             // Ratio picks one of four sprites in quarter steps; values outside 0..1 leave no
             // override.
-            float num = current / max;
+            float ratio = current / max;
             Sprite overrideSprite = null;
-            if ((num <= 1f) && (num > 0.75f))
+            if ((ratio <= 1f) && (ratio > 0.75f))
             {
                 overrideSprite = AssetMgr.instance.LoadRes("Prefabs/Icon/power100", typeof(Sprite)) as Sprite;
             }
-            else if ((num <= 0.75f) && (num > 0.5f))
+            else if ((ratio <= 0.75f) && (ratio > 0.5f))
             {
                 overrideSprite = AssetMgr.instance.LoadRes("Prefabs/Icon/power75", typeof(Sprite)) as Sprite;
             }
-            else if ((num <= 0.5f) && (num > 0.25f))
+            else if ((ratio <= 0.5f) && (ratio > 0.25f))
             {
                 overrideSprite = AssetMgr.instance.LoadRes("Prefabs/Icon/power50", typeof(Sprite)) as Sprite;
             }
-            else if ((num <= 0.25f) && (num >= 0f))
+            else if ((ratio <= 0.25f) && (ratio >= 0f))
             {
                 overrideSprite = AssetMgr.instance.LoadRes("Prefabs/Icon/power25", typeof(Sprite)) as Sprite;
             }
@@ -530,10 +530,10 @@ public class UIBattle : MySingleton<UIBattle>
         if (Time.time - fLastPingTime > 1)
         {
             fLastPingTime = Time.time;
-            var obj = new EatGameMsg.MsgPing();
-            obj.nId = nGameInstanceId;
-            obj.fTime = Time.time;
-            var MsgData = ProtobufHelper.Serialize(obj);
+            var pingMsg = new EatGameMsg.MsgPing();
+            pingMsg.nId = nGameInstanceId;
+            pingMsg.fTime = Time.time;
+            var MsgData = ProtobufHelper.Serialize(pingMsg);
             NetMsg_Game.SendToAllPlayer(177, MsgData);
         }
         // Error count starts at 2: the first pass triggers disconnect handling, and logs are
