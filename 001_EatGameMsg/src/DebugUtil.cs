@@ -47,14 +47,14 @@ internal class DebugUtil
         for (int i = 1; i < 4; i++)
         {
             List<Vector3> list = new List<Vector3>();
-            float num = 0.3f * (float)i;
+            float radius = 0.3f * i;
             for (int j = 0; j < 360; j += 5)
             {
-                // 0.0174532924 is π/180, degrees to radians; 5° steps give 72 points.
-                float num2 = (float)j * 0.0174532924f;
-                float num3 = Mathf.Cos(num2);
-                float num4 = Mathf.Sin(num2);
-                Vector3 item = pos + new Vector3(num3, num4) * num;
+                // Mathf.Deg2Rad is π/180, degrees to radians; 5° steps give 72 points.
+                float rad = j * Mathf.Deg2Rad;
+                float cos = Mathf.Cos(rad);
+                float sin = Mathf.Sin(rad);
+                Vector3 item = pos + new Vector3(cos, sin) * radius;
                 list.Add(item);
             }
             DebugUtil.GLLine(list, Color.red, null);
@@ -66,10 +66,10 @@ internal class DebugUtil
         List<Vector3> list = new List<Vector3>();
         for (int i = 0; i < 360; i += 5)
         {
-            float num = (float)i * 0.0174532924f;
-            float num2 = Mathf.Cos(num);
-            float num3 = Mathf.Sin(num);
-            Vector3 item = center + new Vector3(num2, num3) * radius;
+            float rad = i * Mathf.Deg2Rad;
+            float cos = Mathf.Cos(rad);
+            float sin = Mathf.Sin(rad);
+            Vector3 item = center + new Vector3(cos, sin) * radius;
             list.Add(item);
         }
         DebugUtil.GLLine(list, Color.red, null);
@@ -94,17 +94,17 @@ internal class DebugUtil
         GL.Vertex(GameUtil.WorldToScreenPos0To1(_fanCenter));
         // The sweep starts half the angle before the direction; for example 90° at facing 0° runs
         // from -45° to 45° in 18 steps of 5°.
-        float num = GameUtil.FromToAngle(Vector3.right, _fanDir) - _fanAngle / 2f;
-        float num2 = Mathf.Ceil(_fanAngle / 5f);
-        float num3 = _fanAngle / num2;
-        for (int i = 0; i <= (int)num2; i++)
+        float startAngle = GameUtil.FromToAngle(Vector3.right, _fanDir) - _fanAngle / 2f;
+        float stepCount = Mathf.Ceil(_fanAngle / 5f);
+        float stepAngle = _fanAngle / stepCount;
+        for (int i = 0; i <= (int)stepCount; i++)
         {
-            float num4 = num + num3 * (float)i;
-            num4 *= 0.0174532924f;
-            Vector3 vector = _fanCenter;
-            vector.x += _fanRadius * Mathf.Cos(num4);
-            vector.y += _fanRadius * Mathf.Sin(num4);
-            Vector3 v = GameUtil.WorldToScreenPos0To1(vector);
+            float angle = startAngle + stepAngle * i;
+            angle *= Mathf.Deg2Rad;
+            Vector3 point = _fanCenter;
+            point.x += _fanRadius * Mathf.Cos(angle);
+            point.y += _fanRadius * Mathf.Sin(angle);
+            Vector3 v = GameUtil.WorldToScreenPos0To1(point);
             GL.Vertex(v);
             // Each arc point is sent twice, so in LINES mode the pairs become center→first and
             // last→center, with zero-length segments between; the outer arc is not drawn.
