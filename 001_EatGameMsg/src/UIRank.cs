@@ -28,60 +28,60 @@ public class UIRank : MonoBehaviour
     //排行榜
     private void ShowRankList()
     {
-        Charactor2D[] array = GameUtil.GetRankingByExp();
+        Charactor2D[] ranking = GameUtil.GetRankingByExp();
         Transform contentTransform = transform.Find("Scroll View/Viewport/Content");
         // At most ten rows are shown, fewer when there are fewer players.
-        for (int i = 0; i < Mathf.Min(array.Length, 10); i++)
+        for (int i = 0; i < Mathf.Min(ranking.Length, 10); i++)
         {
-            Transform tempAObj = AssetMgr.instance.LoadInstance("Prefabs/UI/RankingItem").transform;
+            Transform rankItem = AssetMgr.instance.LoadInstance("Prefabs/UI/RankingItem").transform;
             // SetParent keeps world scale, so scale is reset to one afterwards.
-            tempAObj.SetParent(contentTransform);
+            rankItem.SetParent(contentTransform);
 
-            tempAObj.localScale = Vector3.one;
+            rankItem.localScale = Vector3.one;
 
-            GameObject rankObj = tempAObj.transform.Find("Text_rank").gameObject;
+            GameObject rankObj = rankItem.transform.Find("Text_rank").gameObject;
             ShowRankImageOrText(i, rankObj);
 
-            tempAObj.Find("Text_fishName").GetComponent<Text>().text = (string)(array[i].m_pRoleCfg)["name"];
-            tempAObj.Find("Text_playerName").GetComponent<Text>().text = array[i].GetName();
-            string iconName = GetIconName((string)(array[i].m_pRoleCfg)["name"]);
+            rankItem.Find("Text_fishName").GetComponent<Text>().text = (string)(ranking[i].m_pRoleCfg)["name"];
+            rankItem.Find("Text_playerName").GetComponent<Text>().text = ranking[i].GetName();
+            string iconName = GetIconName((string)(ranking[i].m_pRoleCfg)["name"]);
             // Icon names get an "s" suffix for the small variant; an unknown role name gives just
             // "s".
-            tempAObj.Find("icon").GetComponent<Image>().overrideSprite = (Sprite)AssetMgr.instance.LoadRes("Prefabs/Icon/"+iconName +"s", typeof(Sprite));
-            tempAObj.Find("Text_score").GetComponent<Text>().text = array[i].m_nExp + string.Empty;
+            rankItem.Find("icon").GetComponent<Image>().overrideSprite = (Sprite)AssetMgr.instance.LoadRes("Prefabs/Icon/"+iconName +"s", typeof(Sprite));
+            rankItem.Find("Text_score").GetComponent<Text>().text = ranking[i].m_nExp + string.Empty;
 
             Sprite task1bg1 = (Sprite)AssetMgr.instance.LoadRes("Prefabs/Icon/Settlementbg01", typeof(Sprite));
             Sprite task1bg2 = (Sprite)AssetMgr.instance.LoadRes("Prefabs/Icon/Settlementbg02", typeof(Sprite));
             // Rows alternate backgrounds, even indices first.
-            tempAObj.Find("bg").GetComponent<Image>().overrideSprite = i % 2 == 0 ? task1bg1 : task1bg2;
+            rankItem.Find("bg").GetComponent<Image>().overrideSprite = i % 2 == 0 ? task1bg1 : task1bg2;
 
             int nKillNum = 0;
             // Players with no kill entry show 0.
-            if (MySingleton<UIBattle>.instance.m_nKillNum.ContainsKey(array[i]))
+            if (MySingleton<UIBattle>.instance.m_nKillNum.ContainsKey(ranking[i]))
             {
-                nKillNum = MySingleton<UIBattle>.instance.m_nKillNum[array[i]];
+                nKillNum = MySingleton<UIBattle>.instance.m_nKillNum[ranking[i]];
             }
-            tempAObj.Find("Text_killnumber").GetComponent<Text>().text =  nKillNum + string.Empty;
+            rankItem.Find("Text_killnumber").GetComponent<Text>().text =  nKillNum + string.Empty;
         }
 
         // The local player's row uses their true index, so it can show a place beyond ten.
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < ranking.Length; i++)
         {
-            if (array[i] is Charactor2D_My)
+            if (ranking[i] is Charactor2D_My)
             {
                 GameObject rankObj = transform.Find("RankingItemself/Text_rank").gameObject;
                 ShowRankImageOrText(i, rankObj);
 
                 transform.Find("RankingItemself/Text_fishName").GetComponent<Text>().text = (string)(MySingleton<UIBattle>.instance.m_MyRole.m_pRoleCfg)["name"];
-                transform.Find("RankingItemself/Text_playerName").GetComponent<Text>().text =array[i].GetName();
-                string iconName = GetIconName((string)(array[i].m_pRoleCfg)["name"]);
+                transform.Find("RankingItemself/Text_playerName").GetComponent<Text>().text =ranking[i].GetName();
+                string iconName = GetIconName((string)(ranking[i].m_pRoleCfg)["name"]);
                 transform.Find("RankingItemself/icon").GetComponent<Image>().overrideSprite = (Sprite)AssetMgr.instance.LoadRes("Prefabs/Icon/" + iconName + "s", typeof(Sprite));
-                transform.Find("RankingItemself/Text_score").GetComponent<Text>().text = array[i].m_nExp + string.Empty;
+                transform.Find("RankingItemself/Text_score").GetComponent<Text>().text = ranking[i].m_nExp + string.Empty;
 
                 int nKillNum = 0;
-                if (MySingleton<UIBattle>.instance.m_nKillNum.ContainsKey(array[i]))
+                if (MySingleton<UIBattle>.instance.m_nKillNum.ContainsKey(ranking[i]))
                 {
-                    nKillNum = MySingleton<UIBattle>.instance.m_nKillNum[array[i]];
+                    nKillNum = MySingleton<UIBattle>.instance.m_nKillNum[ranking[i]];
                 }
                 transform.Find("RankingItemself/Text_killnumber").GetComponent<Text>().text = nKillNum + string.Empty;
 
