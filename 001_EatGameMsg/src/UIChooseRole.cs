@@ -50,7 +50,7 @@ public class UIChooseRole : MySingleton<UIChooseRole>
 
         // Guest name uses the timestamp from its sixth digit on, so it changes per install but
         // drops the slowly varying leading digits.
-        string tempName = "游客" + GameUtil.GetTimeStamp().ToString().Substring(5);
+        string guestName = "游客" + GameUtil.GetTimeStamp().ToString().Substring(5);
 
         // A saved nickname always wins; a random one is only built the first time and is stored at
         // once so later launches reuse it.
@@ -60,15 +60,15 @@ public class UIChooseRole : MySingleton<UIChooseRole>
         }
         else
         {
-            int p1 = UnityEngine.Random.Range(0, GameUtil.m_pMonster_NameCfg.Count);
-            String str1 = (string)GameUtil.m_pMonster_NameCfg[p1]["liftname"];
+            int leftIndex = UnityEngine.Random.Range(0, GameUtil.m_pMonster_NameCfg.Count);
+            String leftName = (string)GameUtil.m_pMonster_NameCfg[leftIndex]["liftname"];
 
             // The left and right halves are drawn independently, so a nickname can pair halves
             // from different rows.
-            int p2 = UnityEngine.Random.Range(0, GameUtil.m_pMonster_NameCfg.Count);
-            String str2 = (string)GameUtil.m_pMonster_NameCfg[p2]["rightname"];
+            int rightIndex = UnityEngine.Random.Range(0, GameUtil.m_pMonster_NameCfg.Count);
+            String rightName = (string)GameUtil.m_pMonster_NameCfg[rightIndex]["rightname"];
 
-            m_PlayerName.text = str1 + str2;
+            m_PlayerName.text = leftName + rightName;
             PureSingleton<LocalDataMgr>.instance.SetString("PlayerName", m_PlayerName.text);
         }
 
@@ -77,7 +77,7 @@ public class UIChooseRole : MySingleton<UIChooseRole>
         // generated name.
         if (!PlayerPrefs.HasKey("AccountName"))
         {
-            PureSingleton<LocalDataMgr>.instance.SetString("AccountName", tempName);
+            PureSingleton<LocalDataMgr>.instance.SetString("AccountName", guestName);
         }
         accountName.text = PureSingleton<LocalDataMgr>.instance.GetString("AccountName");
 
@@ -121,14 +121,14 @@ public class UIChooseRole : MySingleton<UIChooseRole>
     /// </summary>
     bool JudgInvailName()
     {
-        bool inInvailName = true;
+        bool bValidName = true;
         string name = m_PlayerName.text;
         if (GameUtil.m_pInvaildNameCfg.ContainsKey(name))
         {
-            inInvailName = false;
+            bValidName = false;
         }
 
-        return inInvailName;
+        return bValidName;
     }
 
     void GameStartCallBack()
@@ -185,11 +185,11 @@ public class UIChooseRole : MySingleton<UIChooseRole>
     /// </summary>
     public void DOTweenScaleCallBackArgument(GameObject target, Vector3 startScale, Vector3 endScale, float t, ILuaFunction func, params object[] args)
     {
-        RectTransform transform = target.GetComponent<RectTransform>();
-        if (transform != null)
+        RectTransform rectTransform = target.GetComponent<RectTransform>();
+        if (rectTransform != null)
         {
-            transform.localScale = startScale;
-            var tween = transform.DOScale(endScale, t).OnComplete(() =>
+            rectTransform.localScale = startScale;
+            var tween = rectTransform.DOScale(endScale, t).OnComplete(() =>
             {
                 if (func != null)
                 {
@@ -243,9 +243,9 @@ public class UIChooseRole : MySingleton<UIChooseRole>
 
 	public void OnMatchRoomComplete()
 	{
-        GameObject uiBattleGo = AssetMgr.instance.LoadInstance("Prefabs/UI/UI_SelectHero");
-        uiBattleGo.transform.SetParent(transform.parent, false);
-        uiBattleGo.AddComponent<UISelectHero>();
+        GameObject selectHeroGo = AssetMgr.instance.LoadInstance("Prefabs/UI/UI_SelectHero");
+        selectHeroGo.transform.SetParent(transform.parent, false);
+        selectHeroGo.AddComponent<UISelectHero>();
 
         // Name is saved again here because the panel is destroyed right after and the text field
         // goes with it.
