@@ -137,7 +137,7 @@ public class NetMsg_Game
     public static void OnMsgMotionState(int nMsgId, byte[] msgData)
     {
         EatGameMsg.MsgMotionState msg = ProtobufHelper.DeSerialize<EatGameMsg.MsgMotionState >(msgData);
-        Charactor2D pRole = GameUtil.FindPlayer((int)msg.m_nRoleId);
+        Charactor2D pRole = GameUtil.FindPlayer(msg.m_nRoleId);
         if (pRole == null)
         {
             return;
@@ -150,8 +150,8 @@ public class NetMsg_Game
         byte[] msg = ProtobufHelper.Serialize<EatGameMsg.MsgDelBuff>(
             new EatGameMsg.MsgDelBuff()
             {
-                nRoleID = (int)pRole.m_nRoleId,
-                nBuffId = (int)nBuffId
+                nRoleID = pRole.m_nRoleId,
+                nBuffId = nBuffId
             }
         );
         SendToAllPlayerButMe(1191, msg);
@@ -160,7 +160,7 @@ public class NetMsg_Game
     static void OnMsgDelBuff(int nMsgId, byte[] MsgData)
     {
         EatGameMsg.MsgDelBuff msg = ProtobufHelper.DeSerialize<EatGameMsg.MsgDelBuff>(MsgData);
-        Charactor2D pRole = GameUtil.FindPlayer((int)msg.nRoleID);
+        Charactor2D pRole = GameUtil.FindPlayer(msg.nRoleID);
         if (pRole == null)
         {
             return;
@@ -168,7 +168,7 @@ public class NetMsg_Game
         Buff[] buffs = pRole.GetComponents<Buff>();
         foreach (Buff b in buffs)
         {
-            if (b.m_nTemplateId == (int)msg.nBuffId)
+            if (b.m_nTemplateId == msg.nBuffId)
             {
                 b.DestroyMyself();
                 break;
@@ -192,17 +192,17 @@ public class NetMsg_Game
     static void OnMsgAddBuff(int nMsgId, byte[] MsgData)
     {
         EatGameMsg.MsgAddBuff msg = ProtobufHelper.DeSerialize<EatGameMsg.MsgAddBuff>(MsgData);
-        Charactor2D pRole = GameUtil.FindPlayer((int)msg.nRoleID);
+        Charactor2D pRole = GameUtil.FindPlayer(msg.nRoleID);
         if (pRole == null)
         {
             return;
         }
-        Charactor2D pMaker = GameUtil.FindPlayer((int)msg.nMakerRoleID);
+        Charactor2D pMaker = GameUtil.FindPlayer(msg.nMakerRoleID);
         if (pMaker == null)
         {
             return;
         }
-        Buff pBuff = pRole.AddBuff((int)msg.nBuffId);
+        Buff pBuff = pRole.AddBuff(msg.nBuffId);
         pBuff.m_pMaker = pMaker;
     }
 
@@ -217,9 +217,9 @@ public class NetMsg_Game
         
         var buff = new DataBuffer();
         buff.AllocBuffer(100);
-        buff.WriteInt32((int)pRole.m_nRoleId);
+        buff.WriteInt32(pRole.m_nRoleId);
         buff.WriteInt32((int)pRole.m_MotionState);
-        buff.WriteFloat((float)pRole.m_fBuffMoveSpeed);
+        buff.WriteFloat(pRole.m_fBuffMoveSpeed);
         buff.WriteFloat(pRole.transform.position.x);
         buff.WriteFloat(pRole.transform.position.y);
         Vector2 _vInput;
@@ -244,7 +244,7 @@ public class NetMsg_Game
 
         buff = new DataBuffer();
         buff.AllocBuffer(100);
-        buff.WriteInt32((int)pRole.m_nRoleId);
+        buff.WriteInt32(pRole.m_nRoleId);
         buff.WriteFloat(pRole.transform.position.x);
         buff.WriteFloat(pRole.transform.position.y);
         buff.WriteInt32(pRole.m_nHp);
@@ -379,8 +379,8 @@ public class NetMsg_Game
         int nBeAttackerId = buff.ReadInt32();
         int nHP = buff.ReadInt32();
 
-        Charactor2D pBeAtker = GameUtil.FindPlayer((int)nBeAttackerId);
-        Charactor2D pAtker = GameUtil.FindPlayer((int)nAttackerId);
+        Charactor2D pBeAtker = GameUtil.FindPlayer(nBeAttackerId);
+        Charactor2D pAtker = GameUtil.FindPlayer(nAttackerId);
         
         if (pBeAtker != null)
         {
