@@ -24,9 +24,7 @@ public class ConfigMgr
 
     public void ReLoad()
     {
-        JsonData data = null;
-        data = LoadConfig("Config/General");
-        GameUtil.m_pGeneralCfg = data;
+        GameUtil.m_pGeneralCfg = LoadConfig("Config/General");
         GameUtil.m_pMonster_NameCfg = LoadConfig("Config/MonsterName");
         GameUtil.m_pInvaildNameCfg = LoadConfig("Config/InvaildName");
 
@@ -40,22 +38,22 @@ public class ConfigMgr
 
     private void ReLoadBattle()
     {
-        JsonData data = null;
+        JsonData heroCfg = null;
         GameUtil.m_pSkillCfg = LoadConfig("Config/Skill");
         GameUtil.m_pBuffCfg = LoadConfig("Config/Buff");
-        data = LoadConfig("Config/Hero");
-        GameUtil.m_pHeroCfg = data;
+        heroCfg = LoadConfig("Config/Hero");
+        GameUtil.m_pHeroCfg = heroCfg;
 
         // 职业 -> 等级 -> 英雄配置, levels counted from 1
         GameUtil.m_pHerosLevelCfg.Clear();
-        for (int i = 0; i < data.Count; ++i)
+        for (int i = 0; i < heroCfg.Count; ++i)
         {
-            int nProfession = (int)data[i]["id"];
+            int nProfession = (int)heroCfg[i]["id"];
             if (!GameUtil.m_pHerosLevelCfg.ContainsKey(nProfession))
             {
                 GameUtil.m_pHerosLevelCfg[nProfession] = new Dictionary<int, JsonData>();
             }
-            GameUtil.m_pHerosLevelCfg[nProfession][(int)data[i]["level"]] = data[i];
+            GameUtil.m_pHerosLevelCfg[nProfession][(int)heroCfg[i]["level"]] = heroCfg[i];
         }
     }
 
