@@ -8,17 +8,17 @@ public class LocalDataMgr : PureSingleton<LocalDataMgr>
     /// <summary>
     /// Changing this string wipes every saved preference on the next start.
     /// </summary>
-    private const string m_nVersion = "2"; 
+    private const string m_szVersion = "2"; 
     public LocalDataMgr()
     {
         // An unset key reads as empty, which never equals the version, so a first run also clears
         // everything.
-        string str = GetString("LocalDataMgr_Ver");
-        if (str != m_nVersion)
+        string savedVersion = GetString("LocalDataMgr_Ver");
+        if (savedVersion != m_szVersion)
         {
             // This clears all PlayerPrefs for the app, not only keys written by this class.
             PlayerPrefs.DeleteAll();
-            SetString("LocalDataMgr_Ver", m_nVersion);
+            SetString("LocalDataMgr_Ver", m_szVersion);
         }
     }
 
@@ -29,24 +29,22 @@ public class LocalDataMgr : PureSingleton<LocalDataMgr>
 
     public string GetString(string key)
     {
-        string s1 = PlayerPrefs.GetString(key);
-        string s2 = Base64.Decode(s1);
-        return s2;
+        string encoded = PlayerPrefs.GetString(key);
+        return Base64.Decode(encoded);
     }
 
     public string GetString(string key, string defaultStr)
     {
         // The default is encoded like stored data, so it comes back as given.
-        string s1 = PlayerPrefs.GetString(key, Base64.Encode(defaultStr));
-        string s2 = Base64.Decode(s1);
-        return s2;
+        string encoded = PlayerPrefs.GetString(key, Base64.Encode(defaultStr));
+        return Base64.Decode(encoded);
     }
 
     public void SetString(string key, string value)
     {
-        string s1 = Base64.Encode(value);
+        string encoded = Base64.Encode(value);
         // Not written to disk until Save or a normal application quit.
-        PlayerPrefs.SetString(key, s1);
+        PlayerPrefs.SetString(key, encoded);
     }
 
     public void SetObject(string key, object value)
