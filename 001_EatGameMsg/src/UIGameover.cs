@@ -12,16 +12,16 @@ public class UIGameover : MonoBehaviour
 {
     private GameObject m_pSettlePanel;
 
-    private int i_pScore;
+    private int m_nScore;
     private Text m_pShowScoreText;
-    private int i_ScoreChangevalue;
+    private int m_nShownScore;
 
     private GameObject m_pReward01;
     private Text m_pShowGoldText;
 
-    private bool m_pIsGetBTN = false;
+    private bool m_bSetClick = false;
 
-    private float m_pTimeTemp;
+    private float m_fRollTime;
     
     void Start ()
 	{
@@ -53,17 +53,17 @@ public class UIGameover : MonoBehaviour
         DoTweenAnchorPos(characterImage, startpos, endpos, 0.8f);
 
         //经验
-        i_pScore = MySingleton<UIBattle>.instance.m_MyRole.m_nExp;
+        m_nScore = MySingleton<UIBattle>.instance.m_MyRole.m_nExp;
 
         m_pShowScoreText = transform.FindChild("Score/Text").GetComponent<Text>();
         m_pShowScoreText.text = string.Empty;
 
-        Image mLvimage = transform.FindChild("levelicon/Image").GetComponent<Image>();
-        mLvimage.gameObject.SetActive(true);
+        Image levelImage = transform.FindChild("levelicon/Image").GetComponent<Image>();
+        levelImage.gameObject.SetActive(true);
 
         Vector3 startScale = new Vector3(4f, 4f, 4f);
         Vector3 endScale = new Vector3(1f, 1f, 1f);
-        DOTweenScale(mLvimage.gameObject, startScale, endScale, 0.4f);
+        DOTweenScale(levelImage.gameObject, startScale, endScale, 0.4f);
 
         m_pReward01 = transform.FindChild("reward01").gameObject;
         m_pReward01.SetActive(false);
@@ -72,23 +72,23 @@ public class UIGameover : MonoBehaviour
 
     private void DOTweenScale(GameObject target, Vector3 startScale, Vector3 endScale, float t)
     {
-        Transform transform = target.GetComponent<Transform>();
-        if (transform != null)
+        Transform targetTransform = target.GetComponent<Transform>();
+        if (targetTransform != null)
         {
-            transform.localScale = startScale;
-            var tween = transform.DOScale(endScale, t);
+            targetTransform.localScale = startScale;
+            var tween = targetTransform.DOScale(endScale, t);
             tween.SetUpdate(true);
         }
     }
 
     private Tweener DoTweenAnchorPos(GameObject target, Vector2 startpos, Vector2 endpos, float t)
     {
-        RectTransform transform = target.GetComponent<RectTransform>();
+        RectTransform rectTransform = target.GetComponent<RectTransform>();
         Tweener tween = null;
-        if (transform != null)
+        if (rectTransform != null)
         {
-            transform.anchoredPosition = startpos;
-            tween = transform.DOAnchorPos(endpos, t);
+            rectTransform.anchoredPosition = startpos;
+            tween = rectTransform.DOAnchorPos(endpos, t);
             tween.SetUpdate(true);
         }
         return tween; 
@@ -101,31 +101,31 @@ public class UIGameover : MonoBehaviour
     /// </summary>
     private void RollNumber()
     {
-        if (m_pTimeTemp <= 3)
+        if (m_fRollTime <= 3)
         {
-            m_pTimeTemp = m_pTimeTemp + Time.deltaTime;
+            m_fRollTime = m_fRollTime + Time.deltaTime;
 
-            if (i_ScoreChangevalue < i_pScore)
+            if (m_nShownScore < m_nScore)
             {
-                i_ScoreChangevalue = i_ScoreChangevalue + (int)(i_pScore * Time.deltaTime);
+                m_nShownScore = m_nShownScore + (int)(m_nScore * Time.deltaTime);
 
-                m_pShowScoreText.text = i_ScoreChangevalue.ToString();
+                m_pShowScoreText.text = m_nShownScore.ToString();
             }
-            if (i_ScoreChangevalue >= i_pScore)
+            if (m_nShownScore >= m_nScore)
             {              
-                i_ScoreChangevalue = i_pScore;
-                m_pShowScoreText.text = i_ScoreChangevalue.ToString();
+                m_nShownScore = m_nScore;
+                m_pShowScoreText.text = m_nShownScore.ToString();
             }
         }
         else
         {   //加减之后显示的值
-            m_pShowScoreText.text = i_pScore.ToString();
+            m_pShowScoreText.text = m_nScore.ToString();
             // Flag is reset right after use, yet the else branch sets it every frame after 3 s, so
             // the click listener is reassigned each frame.
-            m_pIsGetBTN = true;
+            m_bSetClick = true;
         }
 
-        if (m_pIsGetBTN)
+        if (m_bSetClick)
         {
             UIEventListener.Get(gameObject).onClick = delegate(GameObject go, PointerEventData data)
             {
@@ -133,7 +133,7 @@ public class UIGameover : MonoBehaviour
                 Destroy(gameObject);
             };
 
-            m_pIsGetBTN = false;
+            m_bSetClick = false;
         }
     }
 
