@@ -50,11 +50,11 @@ public class UISelectHero : MySingleton<UISelectHero>
         var pToggles = transform.GetComponentsInChildren<Toggle>();
         foreach (var pToggle in pToggles)
         {
-            var pRoot = pToggle.transform.Find("id");
-            if (pToggle.isOn && pRoot)
+            var pIdNode = pToggle.transform.Find("id");
+            if (pToggle.isOn && pIdNode)
             {
                 // Throws if the "id" label text is not an integer.
-                nHeroId = int.Parse(pRoot.GetComponent<Text>().text);
+                nHeroId = int.Parse(pIdNode.GetComponent<Text>().text);
                 break;
             }
         }
