@@ -23,9 +23,9 @@ public class SimpleAssetMgr : MySingleton<SimpleAssetMgr>
     {
         if (m_AssetBundleList != null)
         {
-            foreach (KeyValuePair<string, AssetBundle> current in SimpleAssetMgr.m_AssetBundleList)
+            foreach (KeyValuePair<string, AssetBundle> bundle in SimpleAssetMgr.m_AssetBundleList)
             {
-                current.Value.Unload(true);
+                bundle.Value.Unload(true);
             }
             SimpleAssetMgr.m_AssetBundleList = null;
             GC.Collect();
@@ -39,9 +39,9 @@ public class SimpleAssetMgr : MySingleton<SimpleAssetMgr>
 
     public GameObject LoadObjectInstance(string assetPath)
     {
-        UnityEngine.Object @object = this.LoadRes(assetPath, typeof(UnityEngine.Object));
-        GameObject gameObject = UnityEngine.Object.Instantiate(@object) as GameObject;
-        return gameObject;
+        UnityEngine.Object prefab = this.LoadRes(assetPath, typeof(UnityEngine.Object));
+        GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        return go;
     }
 
     public UnityEngine.Object LoadRes(string assetPath, Type type)
@@ -51,13 +51,13 @@ public class SimpleAssetMgr : MySingleton<SimpleAssetMgr>
         {
             return this.m_ObjCacheList[assetPath];
         }
-        UnityEngine.Object @object = Resources.Load(assetPath, type);
+        UnityEngine.Object asset = Resources.Load(assetPath, type);
         // A failed load is only logged, and null is returned to the caller.
-        if (@object == null)
+        if (asset == null)
         {
             Debug.LogError("Load Failed" + assetPath);
         }
-        return @object;
+        return asset;
     }
 
     public JsonData LoadConfig(string strPath)
