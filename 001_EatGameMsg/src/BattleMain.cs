@@ -20,8 +20,8 @@ public class BattleMain : MySingleton<BattleMain>
 	void Start()
     {
 		GameObject joystick = (GameObject)AssetMgr.instance.LoadRes("Prefabs/UI/BattleJoystick", typeof(UnityEngine.Object));
-		GameObject instance = Instantiate(joystick, MySingleton<LuaGameMain>.instance.m_UIRoot.transform);
-		instance.name = "joystick";
+		GameObject joystickGo = Instantiate(joystick, MySingleton<LuaGameMain>.instance.m_UIRoot.transform);
+		joystickGo.name = "joystick";
 
 		//战斗界面
 		GameObject pUiBattle = AssetMgr.instance.LoadInstance ("Prefabs/UI/UI_Battle");
