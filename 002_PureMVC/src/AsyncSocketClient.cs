@@ -22,7 +22,7 @@ public class AsyncSocketClient
 
 	private object qlock;
 	private object slock;
-	private int MessageSize;
+	private int headerSize;
 	private List<string> MessageList;
 
 	public AsyncSocketClient()
@@ -32,7 +32,7 @@ public class AsyncSocketClient
 		sendList = new List<byte[]>();
 		qlock = new object();
 		slock = new object();
-		MessageSize = 2;
+		headerSize = 2;
 		MessageList = new List<string>();
 	}
 
@@ -109,12 +109,12 @@ public class AsyncSocketClient
 	{
 		try
 		{
-			int nBufLen = m_Socket.EndSend(result);
-			if (nBufLen >= 0)
+			int sent = m_Socket.EndSend(result);
+			if (sent >= 0)
 			{
 				// A frame is done only when EndSend covers its full length. Otherwise the unsent
 				// tail is re-sent first, so byte order is kept.
-				if (nBufLen >= sendData.Length)
+				if (sent >= sendData.Length)
 				{
 					lock (slock)
 					{
@@ -130,9 +130,9 @@ public class AsyncSocketClient
 				}
 				else
 				{
-					byte[] array = new byte[sendData.Length - nBufLen];
-					Buffer.BlockCopy(this.sendData, nBufLen, array, 0, array.Length);
-					this.sendData = array;
+					byte[] unsent = new byte[sendData.Length - sent];
+					Buffer.BlockCopy(this.sendData, sent, unsent, 0, unsent.Length);
+					this.sendData = unsent;
 					m_Socket.BeginSend(sendData, 0, sendData.Length, SocketFlags.None, SendCallback, null);
 				}
 			}
@@ -157,23 +157,23 @@ public class AsyncSocketClient
 			{
 				return;
 			}
-			// Frame length is payload plus header, e.g. a 10-byte payload becomes 10 + MessageSize
+			// Frame length is payload plus header, e.g. a 10-byte payload becomes 10 + headerSize
 			// bytes.
-			byte[] array = new byte[(int)((int)nBufLen + this.MessageSize)];
-			byte[] value = BitConverter.GetBytes(nBufLen);
-			Buffer.BlockCopy(value, 0, array, 0, this.MessageSize);
-			Buffer.BlockCopy(pBuff, 0, array, this.MessageSize, (int)nBufLen);
+			byte[] frame = new byte[nBufLen + this.headerSize];
+			byte[] header = BitConverter.GetBytes(nBufLen);
+			Buffer.BlockCopy(header, 0, frame, 0, this.headerSize);
+			Buffer.BlockCopy(pBuff, 0, frame, this.headerSize, (int)nBufLen);
 			lock (slock)
 			{
 				// A non-null sendData means a send is in flight, so the frame waits in sendList
 				// until SendCallback takes it.
 				if (this.sendData != null)
 				{
-					this.sendList.Add(array);
+					this.sendList.Add(frame);
 				}
 				else
 				{
-					this.sendData = array;
+					this.sendData = frame;
 					m_Socket.BeginSend(sendData, 0, sendData.Length, SocketFlags.None, SendCallback, null);
 				}
 			}
@@ -188,17 +188,17 @@ public class AsyncSocketClient
 	public bool Connect(string strHost, int nPort)
 	{
 		IPAddress address;
-		IPEndPoint iocpPE;
+		IPEndPoint endPoint;
 		if (m_Socket != null)
 		{
 			Close();
 		}
 		address = IPAddress.Parse(strHost);
-		iocpPE = new IPEndPoint(address, nPort);
+		endPoint = new IPEndPoint(address, nPort);
 		m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 		m_Socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.NoDelay, true);
 		m_Socket.NoDelay = true;
-		m_Socket.Connect(iocpPE);
+		m_Socket.Connect(endPoint);
 		m_Socket.BeginReceive(this.recvBuffer, 0, this.recvBuffer.Length, SocketFlags.None, ReceiveCallback, null);
 		// Old error messages are cleared only after the connect succeeds.
 		MessageList.Clear();
@@ -229,21 +229,21 @@ public class AsyncSocketClient
 
 	private void ProcessRecvData()
 	{
-		int num = this.totalReceive;
-		int i = 0;
+		int remaining = this.totalReceive;
+		int offset = 0;
 		while (true)
 		{
 			if (this.packetSize == 0)
 			{
-				if (num < this.MessageSize)
+				if (remaining < this.headerSize)
 				{
 					break;
 				}
 				// The header holds the payload length only, excluding the header. It is read in
 				// the machine's byte order, matching BitConverter.GetBytes in Send.
-				this.packetSize = (int)BitConverter.ToUInt16(this.recvBuffer, i);
-				i += this.MessageSize;
-				num -= this.MessageSize;
+				this.packetSize = BitConverter.ToUInt16(this.recvBuffer, offset);
+				offset += this.headerSize;
+				remaining -= this.headerSize;
 				// A length of zero, or 30700 and above, is rejected and parsing stops for this
 				// pass.
 				if (this.packetSize <= 0 || this.packetSize >= 30700)
@@ -255,58 +255,58 @@ public class AsyncSocketClient
 			}
 			// A partial body is moved to the front of recvBuffer. The next receive then appends at
 			// offset totalReceive, and packetSize stays set so the header is not read again.
-			if (num < this.packetSize)
+			if (remaining < this.packetSize)
 			{
-				if (num < 0)
+				if (remaining < 0)
 				{
 					this.packetSize = 0;
-					num = 0;
-					MsgError("packet left too small [{0}]", num);
+					remaining = 0;
+					MsgError("packet left too small [{0}]", remaining);
 				}
-				else if (i != 0)
+				else if (offset != 0)
 				{
-					byte[] array = new byte[num];
-					Buffer.BlockCopy(this.recvBuffer, i, array, 0, num);
-					Buffer.BlockCopy(array, 0, this.recvBuffer, 0, num);
+					byte[] tail = new byte[remaining];
+					Buffer.BlockCopy(this.recvBuffer, offset, tail, 0, remaining);
+					Buffer.BlockCopy(tail, 0, this.recvBuffer, 0, remaining);
 				}
 				break;
 			}
 			// Each packet gets its own array because recvBuffer is reused by the next receive.
 			byte[] packet = new byte[this.packetSize];
-			Buffer.BlockCopy(this.recvBuffer, i, packet, 0, this.packetSize);
+			Buffer.BlockCopy(this.recvBuffer, offset, packet, 0, this.packetSize);
 			lock (this.qlock)
 			{
 				this.packetList.Add(packet);
 			}
-			i += this.packetSize;
-			num -= this.packetSize;
+			offset += this.packetSize;
+			remaining -= this.packetSize;
 			this.packetSize = 0;
 			// A partial header left after a packet is moved to the front as well. A remainder of
 			// exactly zero needs no move.
-			if (num > 0 && num < this.MessageSize)
+			if (remaining > 0 && remaining < this.headerSize)
 			{
-				byte[] array = new byte[this.MessageSize + 1];
-				Buffer.BlockCopy(this.recvBuffer, i, array, 0, num);
-				Buffer.BlockCopy(array, 0, this.recvBuffer, 0, num);
+				byte[] tail = new byte[this.headerSize + 1];
+				Buffer.BlockCopy(this.recvBuffer, offset, tail, 0, remaining);
+				Buffer.BlockCopy(tail, 0, this.recvBuffer, 0, remaining);
 				break;
 			}
 		}
-		this.totalReceive = num;
+		this.totalReceive = remaining;
 	}
 
 	private void ReceiveCallback(IAsyncResult result)
 	{
 		try
 		{
-			int num = m_Socket.EndReceive(result);
-			if (num <= 0)
+			int received = m_Socket.EndReceive(result);
+			if (received <= 0)
 			{
 				MsgError("Close() because m_Socket.BeginReceive < 0");
 				Close();
 			}
 			else
 			{
-				this.totalReceive += num;
+				this.totalReceive += received;
 				this.ProcessRecvData();
 				// The read fills only the space left after bytes kept from a partial message.
 				m_Socket.BeginReceive(this.recvBuffer, this.totalReceive, this.recvBuffer.Length - this.totalReceive, SocketFlags.None, ReceiveCallback, null);
