@@ -14,19 +14,19 @@ public class DataBuffer
     private int m_pos;
 
     // deep-copies an object by serializing and deserializing it
-    public static object Clone(object ldc)
+    public static object Clone(object source)
     {
         BinaryFormatter formatter = new BinaryFormatter();
         MemoryStream mem = new MemoryStream();
         // Every object in the graph must be marked serializable; otherwise this throws and nothing
         // is returned.
-        formatter.Serialize(mem, ldc);
+        formatter.Serialize(mem, source);
         // The stream is rewound because Serialize leaves it at the end, and Deserialize has to
         // start from the first byte.
         mem.Position = 0;
-        object obj = formatter.Deserialize(mem);
+        object copy = formatter.Deserialize(mem);
         mem.Close();
-        return obj;
+        return copy;
     }
     // <summary>
     // attach data
@@ -236,12 +236,12 @@ public class DataBuffer
     // <summary>
     // write bool type data
     // </summary>
-    public void WriteBool(bool nValue)
+    public void WriteBool(bool bValue)
     {
         if (m_pos + 1 > m_data.Length)
             throw new Exception("溢出stack overflow");
         // GetBytes for a bool yields a single byte, 1 or 0, which matches the one-byte check.
-        byte[] temp = BitConverter.GetBytes(nValue);
+        byte[] temp = BitConverter.GetBytes(bValue);
         System.Buffer.BlockCopy(temp, 0, m_data, m_pos, temp.Length);
         m_pos += temp.Length;
     }
