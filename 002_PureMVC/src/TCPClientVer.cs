@@ -17,9 +17,9 @@ public class TCPClientVer
 	object					m_RecvLock;
 	object					m_SendLock;
 	int 					m_nMsgHeadLen;//包头大小
-	List<string>	s_strLastErrMsg = new List<String>();
+	List<string>	m_strLastErrMsg = new List<String>();
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public	List<String> GetLastErrMsg(){ return s_strLastErrMsg;}
+	public	List<String> GetLastErrMsg(){ return m_strLastErrMsg;}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public TCPClientVer()
@@ -56,7 +56,7 @@ public class TCPClientVer
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	void MsgError(string msg)
 	{
-		s_strLastErrMsg.Add(msg);
+		m_strLastErrMsg.Add(msg);
 		UnityEngine.Debug.LogError(msg);
 	}
 	
@@ -146,7 +146,7 @@ public class TCPClientVer
 
 		// Errors are cleared only after a connect succeeds. Parse or connect failures throw to the
 		// caller.
-		s_strLastErrMsg.Clear();
+		m_strLastErrMsg.Clear();
 		return true;
 	}
 
