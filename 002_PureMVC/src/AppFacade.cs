@@ -93,8 +93,8 @@ public class AppFacade : PureMVC.Patterns.Facade
         {
             // UIResPath is called without self and must return the asset path string as its first
             // result.
-            object[] obj = Instance.m_LuaEngine.CallTableFunc(pTable, "UIResPath", new object[] { });
-            strFileName = (string)obj[0];
+            object[] arrResult = Instance.m_LuaEngine.CallTableFunc(pTable, "UIResPath", new object[] { });
+            strFileName = (string)arrResult[0];
             UIAssetMgr.UIAssetMgr_Instance.UI_LoadObjectInstance(strFileName, pHandler);
         }
         catch (Exception e)
@@ -109,15 +109,15 @@ public class AppFacade : PureMVC.Patterns.Facade
     {
         ILuaTable pTable = (ILuaTable)pTableObj;
         // Name is called with the table as self, and its first result is used as the mediator key.
-        object[] obj = Instance.m_LuaEngine.CallClassFunc(pTable, "Name", new object[] { });
-        return base.RemoveMediator((string)obj[0]);
+        object[] arrResult = Instance.m_LuaEngine.CallClassFunc(pTable, "Name", new object[] { });
+        return base.RemoveMediator((string)arrResult[0]);
     }
 
     public virtual PureMVC.Interfaces.IMediator RetrieveMediator(object pTableObj)
     {
         ILuaTable pTable = (ILuaTable)pTableObj;
-        object[] obj = Instance.m_LuaEngine.CallClassFunc(pTable, "Name", new object[] { });
-        return base.RetrieveMediator((string)obj[0]);
+        object[] arrResult = Instance.m_LuaEngine.CallClassFunc(pTable, "Name", new object[] { });
+        return base.RetrieveMediator((string)arrResult[0]);
     }
 
     private static LuaCommand s_luaCommand = new LuaCommand();
