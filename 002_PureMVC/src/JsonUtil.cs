@@ -30,11 +30,11 @@ public class JsonUtil  {
     public static T ToObject<T>(LitJson.JsonData jsonData) where T : new() {
         var info = new T();
         var type = typeof(T);
-        FieldInfo[] fs = null;
+        FieldInfo[] fields = null;
         if (!classInfoMap.ContainsKey(type))
         {
-            fs = type.GetFields();
-            classInfoMap.Add(type, fs);
+            fields = type.GetFields();
+            classInfoMap.Add(type, fields);
         }
         // A key missing from the JSON is logged and leaves the field as new T() set it; parse
         // errors are not caught.
