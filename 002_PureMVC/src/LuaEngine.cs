@@ -141,14 +141,12 @@ public class LuaEngine
     /// </summary>
     public ILuaFunction GetFunction(ILuaTable pTable, string FuncName)
     {
-        ILuaFunction temp = pTable.Get<ILuaFunction>(FuncName);
-        return temp;
+        return pTable.Get<ILuaFunction>(FuncName);
     }
 
     public ILuaFunction GetFunction(string FuncName)
     {
-        ILuaFunction temp = luaState.GetGlobal().Get<ILuaFunction>(FuncName);
-        return temp;
+        return luaState.GetGlobal().Get<ILuaFunction>(FuncName);
     }
 
     /// <summary>
