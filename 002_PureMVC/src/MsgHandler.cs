@@ -131,14 +131,14 @@ public class MsgHandler
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Update()
     {
-        List<byte[]> pPacket = null;
+        List<byte[]> pPacketList = null;
         // A null result means there is nothing to process this frame.
-        pPacket = sockClient.GetPacket();
-        if (pPacket == null)
+        pPacketList = sockClient.GetPacket();
+        if (pPacketList == null)
             return;
-        for (int i = 0; i < pPacket.Count; i++)
+        for (int i = 0; i < pPacketList.Count; i++)
         {
-            byte[] buffer = pPacket[i];
+            byte[] buffer = pPacketList[i];
             DataBuffer pDataBuffer = new DataBuffer();
             pDataBuffer.Attach(buffer);
             // Each packet starts with a 2-byte id, and the remaining Length - 2 bytes are the
