@@ -31,7 +31,7 @@ public class SimpleShowFps : MonoBehaviour
             float frameRate = frameInTimeForFrameCount / (currentTime - startTime);
             // This gives milliseconds per frame, for example 1000 / 60 ≈ 16.7 ms, and the floor
             // keeps the divisor above zero.
-            float currentFPS = 1000 / Mathf.Max(frameRate, 0.00001f);
+            float msPerFrame = 1000 / Mathf.Max(frameRate, 0.00001f);
             startTime = currentTime;
             frameInTimeForFrameCount = 0;
         }
