@@ -162,7 +162,7 @@ public class AsyncSocketClient
 			byte[] frame = new byte[nBufLen + this.headerSize];
 			byte[] header = BitConverter.GetBytes(nBufLen);
 			Buffer.BlockCopy(header, 0, frame, 0, this.headerSize);
-			Buffer.BlockCopy(pBuff, 0, frame, this.headerSize, (int)nBufLen);
+			Buffer.BlockCopy(pBuff, 0, frame, this.headerSize, nBufLen);
 			lock (slock)
 			{
 				// A non-null sendData means a send is in flight, so the frame waits in sendList

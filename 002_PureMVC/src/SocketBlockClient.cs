@@ -112,7 +112,7 @@ public class SocketBlockClient
 			// 2. For example, 300 becomes 0x2C 0x01 on a little-endian machine.
 			var pLen = BitConverter.GetBytes(nBufLen);
 			Buffer.BlockCopy(pLen, 0, sendBuf, 0, m_iheadsize);
-			Buffer.BlockCopy(pBuff, 0, sendBuf, m_iheadsize, (int)nBufLen);
+			Buffer.BlockCopy(pBuff, 0, sendBuf, m_iheadsize, nBufLen);
 			lock (m_SendListlockObj)
 			{
 				m_SendList.Add(sendBuf);

@@ -118,7 +118,7 @@ public class TCPClientVer
 			byte[] headBytes = BitConverter.GetBytes(nBufLen);
 			// GetBytes on a ushort yields two bytes, so m_nMsgHeadLen must not exceed two.
 			Buffer.BlockCopy(headBytes, 0, bytes, 0, m_nMsgHeadLen);
-			Buffer.BlockCopy(pBuff, 0, bytes, m_nMsgHeadLen, (int)nBufLen);
+			Buffer.BlockCopy(pBuff, 0, bytes, m_nMsgHeadLen, nBufLen);
 			
 			m_Socket.GetStream().Write(bytes, 0, bytes.Length);
 		}
