@@ -485,33 +485,33 @@ public class NetMsg_Game
         
         JsonData baseInfo = GameUtil.m_pHeroCfg[nTemplateId.ToString()];
         bool bMy = false;
-        Charactor2D pChatOb;
-        var pGame = AssetMgr.instance.LoadInstance("Prefabs/Role/" + baseInfo["model"]);
+        Charactor2D pNewRole;
+        var pRoleGo = AssetMgr.instance.LoadInstance("Prefabs/Role/" + baseInfo["model"]);
         if(UIBattle.instance.m_nRoleId == nRoleId)
         {
-            pChatOb = pGame.AddComponent<Charactor2D_My>();
-            UIBattle.instance.m_MyRole = pChatOb as Charactor2D_My;
-            BattleMain.instance.m_MyRole = pChatOb as Charactor2D_My;
-            Object.FindObjectOfType<MyFollowTarget>().target = pChatOb.transform;
+            pNewRole = pRoleGo.AddComponent<Charactor2D_My>();
+            UIBattle.instance.m_MyRole = pNewRole as Charactor2D_My;
+            BattleMain.instance.m_MyRole = pNewRole as Charactor2D_My;
+            Object.FindObjectOfType<MyFollowTarget>().target = pNewRole.transform;
             bMy = true;
             LuaGameMain.instance.StartCoroutine(CaclFrame());
         }
         else
         {
-            pChatOb = pGame.AddComponent<Charactor2D>();
-            pChatOb.GetComponent<Rigidbody>().mass = 1000;
-            pChatOb.m_vAutoDir = Vector2.zero;
+            pNewRole = pRoleGo.AddComponent<Charactor2D>();
+            pNewRole.GetComponent<Rigidbody>().mass = 1000;
+            pNewRole.m_vAutoDir = Vector2.zero;
         }
-        GameUtil.SetLayer(pChatOb.transform.Find("model").gameObject, LayerMask.NameToLayer("Enemy"));
-        GameUtil.m_CharList.Add(pChatOb);
-        pChatOb.m_nRoleId = nRoleId;
+        GameUtil.SetLayer(pNewRole.transform.Find("model").gameObject, LayerMask.NameToLayer("Enemy"));
+        GameUtil.m_CharList.Add(pNewRole);
+        pNewRole.m_nRoleId = nRoleId;
         
-        Vector3 pt = pChatOb.GetBornPos();
-        pChatOb.transform.position = new Vector3(pt.x, pt.y, pt.z);
+        Vector3 pt = pNewRole.GetBornPos();
+        pNewRole.transform.position = new Vector3(pt.x, pt.y, pt.z);
 
-        pChatOb.SetName(Name);
-        pChatOb.Init(nTemplateId);
-        pChatOb.LifeChanged(true);
+        pNewRole.SetName(Name);
+        pNewRole.Init(nTemplateId);
+        pNewRole.LifeChanged(true);
     }
     
     static IEnumerator CaclFrame()
