@@ -262,6 +262,7 @@ public class AI_NPC2 : MonoBehaviour {
         if (other.attachedRigidbody == null)
             return;
 
+        //受击判定居于碰撞盒而不是角色本身
         Charactor2D psc = other.attachedRigidbody.GetComponent<Charactor2D>();
 
         if (psc == null || psc == m_pOwner)
@@ -270,8 +271,6 @@ public class AI_NPC2 : MonoBehaviour {
         
         if (!m_pOwner)
             return;
-
-        //受击判定居于碰撞盒而不是角色本身
 
 		if (m_pOwner.IsAttacking ()) {
 			return;
