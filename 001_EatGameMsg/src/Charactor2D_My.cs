@@ -326,8 +326,7 @@ public class Charactor2D_My : Charactor2D
         // position, so it stands still.
         this.Move(base.transform.position + moveDir.normalized);
         this.TrackingTarget();
-        bool noInput = input == Vector2.zero;
-        if (noInput)
+        if (input == Vector2.zero)
         {
             if (!this.IsAttacking() && !this.IsRunning() && !this.IsHurt() && !this.IsIdle())
             {

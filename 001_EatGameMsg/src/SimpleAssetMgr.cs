@@ -40,8 +40,7 @@ public class SimpleAssetMgr : MySingleton<SimpleAssetMgr>
     public GameObject LoadObjectInstance(string assetPath)
     {
         UnityEngine.Object prefab = this.LoadRes(assetPath, typeof(UnityEngine.Object));
-        GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
-        return go;
+        return UnityEngine.Object.Instantiate(prefab) as GameObject;
     }
 
     public UnityEngine.Object LoadRes(string assetPath, Type type)

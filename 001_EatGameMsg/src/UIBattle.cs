@@ -90,14 +90,13 @@ public class UIBattle : MySingleton<UIBattle>
                 {
                     return;
                 }
-                int skillIndex = nSkillIndex;
-                this.m_nCurrUseSkillIndex = skillIndex;
+                this.m_nCurrUseSkillIndex = nSkillIndex;
                 int skillHandleType = this.m_MyRole.GetSkillHandleType(this.m_MyRole.GetSkillIdByIndex(this.m_nCurrUseSkillIndex));
                 // Only handle type 1 fires on press; other handle types are not used here.
                 if (skillHandleType == 1)
                 {
                     // A null result from CheckCanUseSkill means the skill may be used.
-                    if (this.m_MyRole.CheckCanUseSkill(this.m_MyRole.GetSkillIdByIndex(skillIndex)) == null)
+                    if (this.m_MyRole.CheckCanUseSkill(this.m_MyRole.GetSkillIdByIndex(nSkillIndex)) == null)
                     {
                         this.m_MyRole.UseSkill(this.m_MyRole.GetSkillIdByIndex(this.m_nCurrUseSkillIndex));
                     }
